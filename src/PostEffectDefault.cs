@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Profile asset that renders through the assigned postMaterial.
+/// </summary>
+[CreateAssetMenu(menuName = "PostEffectProfile/Default", fileName = "PostEffectProfile.Default.asset")]
+public class PostEffectDefault : PostEffectBase
+{
+    public Material postMaterial;
+    public PostEffectDefault()
+    {
+
+    }
+
+    public override void RenderImage(RenderTexture sourceTexture, RenderTexture targetTexture)
+    {
+        Graphics.Blit(sourceTexture, targetTexture, postMaterial);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UniNetWork
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class NetworkManageriOSProxy
+    {
+    }
+}

@@ -1,0 +1,44 @@
+namespace jce
+{
+
+/// <summary>
+/// Values 1-12 are robot-side actions and 13-28 are app-side actions. Client and server match on
+/// the number, so never renumber an existing member; append new kinds after 28.
+/// </summary>
+public enum EUserActionType
+{
+    E_USER_ACTION_TYPE_ROBOT_RADIO = 1,
+    E_USER_ACTION_TYPE_ROBOT_HAPPY = 2,
+    E_USER_ACTION_TYPE_ROBOT_ANGRY = 3,
+    E_USER_ACTION_TYPE_ROBOT_MUSIC = 4,
+    E_USER_ACTION_TYPE_ROBOT_JOKE = 5,
+    E_USER_ACTION_TYPE_ROBOT_WEATHER = 6,
+    E_USER_ACTION_TYPE_ROBOT_CIRCLE = 7,
+    E_USER_ACTION_TYPE_ROBOT_MORNING = 8,
+    E_USER_ACTION_TYPE_ROBOT_EVENING = 9,
+    E_USER_ACTION_TYPE_ROBOT_LUCKY = 10,
+    E_USER_ACTION_TYPE_ROBOT_STORY = 11,
+    E_USER_ACTION_TYPE_ROBOT_MOVIE = 12,
+    E_USER_ACTION_TYPE_APP_UPLOAD = 13,
+    E_USER_ACTION_TYPE_APP_COMMENT_HOMEPAGE = 14,
+    E_USER_ACTION_TYPE_APP_COMMENT_VIDEO = 15,
+    /// <summary>
+    /// Keep odd names such as DAJI exactly as they are. The integer, not the name, is what crosses
+    /// the wire.
+    /// </summary>
+    E_USER_ACTION_TYPE_APP_TALK_TO_DAJI = 16,
+    E_USER_ACTION_TYPE_APP_PRURITUS_DAJI = 17,
+    E_USER_ACTION_TYPE_APP_TOUCH_DAJI_HAND = 18,
+    E_USER_ACTION_TYPE_APP_TOUCH_DAJI_HEAD = 19,
+    E_USER_ACTION_TYPE_APP_TOUCH_DAJI_TAIL = 20,
+    E_USER_ACTION_TYPE_APP_SHARE_VIDEO = 21,
+    E_USER_ACTION_TYPE_APP_SHARE_AFTER_WAR = 22,
+    E_USER_ACTION_TYPE_APP_IN_WAR = 23,
+    E_USER_ACTION_TYPE_APP_ALARM = 24,
+    E_USER_ACTION_TYPE_APP_UGC_CONVERSATION = 25,
+    E_USER_ACTION_TYPE_APP_UGC_SPEAKING = 26,
+    E_USER_ACTION_TYPE_APP_GIFT = 27,
+    E_USER_ACTION_TYPE_APP_BUY_MOVIE_TICKET = 28,
+};
+
+}
