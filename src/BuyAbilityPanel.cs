@@ -6,7 +6,6 @@ using System.IO;
 using UnityEngine.U2D;
 using System.Collections.Generic;
 using DG.Tweening;
-using UniUtils;
 
 
 /// <summary>

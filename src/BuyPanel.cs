@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.IO;
 using UnityEngine.U2D;
 using DG.Tweening;
-using UniUtils;
 
 /// <summary>
 /// General confirm pop-up for purchases, binding and network prompts. The overload used decides the

@@ -3,7 +3,6 @@ using System.Collections;
 using jce;
 using Tts;
 using UnityEngine;
-using UniUtils.DownLoad;
 /// <summary>
 /// 组合播放器
 /// </summary>

@@ -133,19 +133,19 @@ public class GuidePanel : MonoBehaviour,IKeventProcessor
         m_rectTrans.SetSiblingIndex(m_guide2Index);
         // Listeners are added on enable and removed on disable, so every enable must be matched by
         // a disable to avoid double handlers.
-        EventDispatcher.Instance.AddListener<System.Action>("on_guide_first", OnClickFirst);
-        EventDispatcher.Instance.AddListener<System.Action>("on_guide_next", OnClickNext);
-        EventDispatcher.Instance.AddListener<System.Action>("on_guide_second", OnClickSecond);
-        EventDispatcher.Instance.AddListener<System.Action>("on_guide_third", OnClickThird);
+        EventDispatcher.Instance.AddListener("on_guide_first", OnClickFirst);
+        EventDispatcher.Instance.AddListener("on_guide_next", OnClickNext);
+        EventDispatcher.Instance.AddListener("on_guide_second", OnClickSecond);
+        EventDispatcher.Instance.AddListener("on_guide_third", OnClickThird);
     }
 
     void OnDisable()
     {
         UASceneManager.self.RemoveKeyEventListener(m_wr);
-        EventDispatcher.Instance.RemoveListener<System.Action>("on_guide_first", OnClickFirst);
-        EventDispatcher.Instance.RemoveListener<System.Action>("on_guide_next", OnClickNext);
-        EventDispatcher.Instance.RemoveListener<System.Action>("on_guide_second", OnClickSecond);
-        EventDispatcher.Instance.RemoveListener<System.Action>("on_guide_third", OnClickThird);
+        EventDispatcher.Instance.RemoveListener("on_guide_first", OnClickFirst);
+        EventDispatcher.Instance.RemoveListener("on_guide_next", OnClickNext);
+        EventDispatcher.Instance.RemoveListener("on_guide_second", OnClickSecond);
+        EventDispatcher.Instance.RemoveListener("on_guide_third", OnClickThird);
     }
 
     public void OnClickFirst()

@@ -126,7 +126,7 @@ public class InitScene : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         RenderTexture capTex = GraphicUtilities.ConvertToRenderTexture(
                 effect.transform.Find("EffectOri").GetComponent<RawImage>().texture as Texture2D);
-        GraphicUtilities.RadialBlurTexture(ref capTex);
+        GraphicUtilities.RadialBlurTexture(ref capTex, 0.3f);
         mEffect.texture = GraphicUtilities.ConvertToTexture2D(capTex);
     }
 

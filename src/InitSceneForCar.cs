@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DoF;
 using UnityEngine.UI;
 using ASR;
 using jce;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.IO;
 using UnityEngine.U2D;
 using DG.Tweening;
-using UniUtils;
 
 /// <summary>
 /// Read-only item preview with a single close action. It never locks touch input.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cross;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Manager.EventManager;
-using Manager.EventManager.Interface;
 using System;
 using System.Collections;
 using System.Collections.Generic;

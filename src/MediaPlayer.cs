@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using jce;
 using UnityEngine;
-using UniUtils.DownLoad;
 /// <summary>
 /// 音乐播放器
 /// </summary>

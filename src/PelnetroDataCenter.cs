@@ -1,5 +1,3 @@
-using CielaSpike;
-using Ns.Common.Logger;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,12 +9,10 @@ using System.IO;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using GameAssets;
 using jce;
 using Manager.EventManager;
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
-using Framework;
 
 
 // 需要用到协程的位置： 1. 检测下载链接（检测网络文件是否存在不存在可以直接停止下载）

@@ -90,10 +90,10 @@ public class ResourceUtils
                     result = AssetBundleLoader.LoadSceneSync(pathName, abName, resName);
                     break;
                 case TYPE_ANIMATIONCLIP:
-                    result = AssetBundleLoader.LoadAnimationClipSync(pathName, abName, resName);
+                    result = AssetBundleLoader.LoadAnimationClipSync(pathName, resName, abName);
                     break;
                 case TYPE_AUDIOCLIP:
-                    result = AssetBundleLoader.LoadAudioClipSync(pathName, abName, resName);
+                    result = AssetBundleLoader.LoadAudioClipSync(pathName, resName, abName);
                     break;
             }
         }

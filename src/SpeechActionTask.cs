@@ -1,5 +1,4 @@
 using jce;
-using Lite.Weex;
 using System;
 using UnityEngine;
 using XLua;

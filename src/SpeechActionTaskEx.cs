@@ -39,7 +39,7 @@ public class SpeechActionTaskEx : SpeechActionTask
 			
 		// The listener is added per instance and only removed in Stop; a task that is constructed
 		// but never stopped stays subscribed.
-		EventDispatcher.Instance.AddListener<string>(AnimationEvent.ON_ANIMATION_END, OnAnimEnd);
+		EventDispatcher.Instance.AddListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 	}
 
 	public override void Start(SAMsg samMsg)
@@ -99,7 +99,7 @@ public class SpeechActionTaskEx : SpeechActionTask
 			m_player.Stop();
 		}
 
-		EventDispatcher.Instance.RemoveListener<string>(AnimationEvent.ON_ANIMATION_END, OnAnimEnd);
+		EventDispatcher.Instance.RemoveListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 	}
 
 	/// <summary>

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using ActionTask;
-using Api;
-using ModelAnimation.Util;
 using UnityEngine;
 using XLua;
 

@@ -7,9 +7,6 @@ using DG.Tweening;
 using System.Timers;
 using System.Security.Cryptography;
 using Wup.Jce;
-using wns.sdk;
-using wns.sdk.push.utils;
-using wns.sdk.push;
 using UniNetWork;
 using jce;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MySql.Data.MySqlClient;
 using UnityEngine;
 using Wup.Jce;
-using TtsResource;
 using Tts;
 
 public class TTSForOpusManager

@@ -28,9 +28,9 @@ public class TalkActionTask : SpeechActionTask
 			LogUtils.d(TAG, "robot gameobject is null, please check!!!");
 		}
 		//口型播放动作
-		EventDispatcher.Instance.AddListener(AnimationEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
+		EventDispatcher.Instance.AddListener(CustomEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
         //云端tts播放完成
-        EventDispatcher.Instance.AddListener(AnimationEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
+        EventDispatcher.Instance.AddListener(CustomEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
 	}
 
 	private void OnFinishTTSMp3()
@@ -77,13 +77,13 @@ public class TalkActionTask : SpeechActionTask
 	/// </summary>
 	private void OnAnimationUniEvent(AnimationUniEvent unievent)
 	{
-		if (unievent.type == AnimationUniEvent.STATE_END && endAnimationName.Equals(unievent.animationName))
+		if (unievent.type == AnimationUniEvent.ANIMATION_END && endAnimationName.Equals(unievent.animationName))
 		{
 			LogUtils.d(TAG, "OnAnimationUniEvent End " + unievent.animationName);
 			m_model.SetIdleAnimation(UniConfig.IDLE);
 			UniEventManager.Instance.RemoveListener<AnimationUniEvent>(OnAnimationUniEvent);
-			EventDispatcher.Instance.RemoveListener(AnimationEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
-			EventDispatcher.Instance.RemoveListener(AnimationEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
+			EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
+			EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
 		}
 	}
 
@@ -116,10 +116,10 @@ public class TalkActionTask : SpeechActionTask
 			}
 		}
 
-		EventDispatcher.Instance.RemoveListener(AnimationEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
+		EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
 
         //移除TTS的广播事件
-        EventDispatcher.Instance.RemoveListener(AnimationEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
+        EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
     }
 
 	public override void Abandon(String res)

@@ -1,10 +1,8 @@
 using LitJson;
-using SimpleJson;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Unity.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
-using Unity.Linq;
 using System;
 
 public class TestBlendshape : MonoBehaviour

@@ -1,7 +1,6 @@
 using Live2D.Cubism.Core;
 using Live2D.Cubism.Framework;
 using Live2D.Cubism.Trial.Serialization;
-using PGUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -299,7 +298,7 @@ public class TestForeach : MonoBehaviour
     public void OnClickPlay()
     {
 
-        Singleton<LocalAudioPlayer>.Instance.Play("Audio/" + UniConfig.ASR_TIME_OUT_MP3);
+        Singleton<LocalAudioPlayer>.Instance.Play("Audio/" + UniConfig.ASR_TIME_OUT_MP3, null);
     }
     public void OnClickBtn()
     {

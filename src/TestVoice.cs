@@ -3,7 +3,6 @@ using ASR;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using UnityEngine.Video;
 using Tts;
 
 

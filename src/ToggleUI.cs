@@ -41,7 +41,7 @@ public class ToggleUI : MonoBehaviour
         ChangeState(m_toggle.isOn);
         CheckToShowRedPoint();
 
-        EventDispatcher.Instance.Dispatch<bool, UniConfig.ITEM_TYPE>("on_toggle_state", m_toggle, m_type);
+        EventDispatcher.Instance.Dispatch<bool, UniConfig.ITEM_TYPE>("on_toggle_state", m_toggle.isOn, m_type);
         // Subscribed only while enabled and removed in OnDisable, so updates missed while hidden
         // are covered by the refresh above.
         EventDispatcher.Instance.AddListener<int, UniConfig.ITEM_TYPE, bool>("on_item_redpoint", OnRedPoint);

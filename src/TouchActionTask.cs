@@ -45,7 +45,7 @@ public class TouchActionTask : SpeechActionTask
 		this.touchCount = touchCount;
 		this.touchEvent = unievent;
 
-		// The task ends when its own animation reaches STATE_END, or when the app is paused.
+		// The task ends when its own animation reaches ANIMATION_END, or when the app is paused.
 		UniEventManager.Instance.AddListener<AnimationUniEvent>(OnAnimationUniEvent);
 		//前后摄像切换、退到后台，要暂停当前任务，清除触摸脸
 		EventDispatcher.Instance.AddListener<bool>(UniEvent.On_APP_PAUSE, OnAppPause);
@@ -68,7 +68,7 @@ public class TouchActionTask : SpeechActionTask
 	void OnAnimationUniEvent(AnimationUniEvent unievent)
 	{
 
-		if (unievent.type == AnimationUniEvent.STATE_END&&animationName.Equals (unievent.animationName)) {
+		if (unievent.type == AnimationUniEvent.ANIMATION_END&&animationName.Equals (unievent.animationName)) {
 			LogUtils.d (TAG, "OnAnimationUniEvent End " + unievent.animationName);
 			// Stop already removes this listener, so the next line does nothing more.
 			Stop (ON_ANIM_END);
@@ -126,7 +126,7 @@ public class TouchActionTask : SpeechActionTask
 			// Background m4a audio is paused before the mp3 stop event is sent.
 			PelneTroBridge.GetInstance().PauseM4AAudio();
             // 开始播放动作后才停止mp3
-            EventDispatcher.Instance.Dispatch(AnimationEvent.ON_STOP_MP3);
+            EventDispatcher.Instance.Dispatch(CustomEvent.ON_STOP_MP3);
 		}
 		
 

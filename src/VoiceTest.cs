@@ -76,7 +76,7 @@ public class VoiceTest : MonoBehaviour, ASR.ASRListener
         }
     }
 
-    public void HandleASRSuccessed(string requestId, bool isFinish, string msgText, string rspMsg, List<int> msgTypeList, List<byte[]> contentList)
+    public void HandleASRSuccessed(string requestId, bool isFinish, string msgText, string rspMsg, jce.UniSendMsgResponse response)
     {
         Debug.Log("ASR_response is success");
         Debug.Log("ASR_response text:" + msgText + " isEnd:" + isFinish + " msgText:" + rspMsg);
@@ -119,7 +119,7 @@ public class VoiceTest : MonoBehaviour, ASR.ASRListener
 
     static NetWorkUnityBridge netWorkUnityBridge;
 
-    public void HandleTTSFinished(bool isSuccessed, List<int> msgTypeList, List<byte[]> contentList)
+    public void HandleTTSFinished(bool isSuccessed, jce.UniSendMsgResponse response)
     {
     }
     

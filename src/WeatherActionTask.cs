@@ -24,7 +24,7 @@ public class WeatherActionTask : SpeechActionTask
 			LogUtils.d(TAG, "robot gameobject is null, please check!!!");
 		}
 			
-			EventDispatcher.Instance.AddListener<string>(AnimationEvent.ON_ANIMATION_END, OnAnimEnd);
+			EventDispatcher.Instance.AddListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
     }
 	
 	/// <summary>
@@ -110,7 +110,7 @@ public class WeatherActionTask : SpeechActionTask
 	{
 		base.Stop(res);
 
-		EventDispatcher.Instance.RemoveListener<string>(AnimationEvent.ON_ANIMATION_END, OnAnimEnd);
+		EventDispatcher.Instance.RemoveListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 
 		// 天气展示
 		SpineEffectManager spineEffectManager = Camera.main.GetComponent<SpineEffectManager>();
@@ -121,7 +121,7 @@ public class WeatherActionTask : SpeechActionTask
 	public override void Abandon(String res)
 	{
 		base.Abandon(res);
-		EventDispatcher.Instance.RemoveListener<string>(AnimationEvent.ON_ANIMATION_END, OnAnimEnd);
+		EventDispatcher.Instance.RemoveListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 	}
 	
 	public override void Pause(String res)

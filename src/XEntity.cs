@@ -24,7 +24,7 @@ public class DbTable : Attribute
 /// <summary>
 /// 非数据表列
 /// </summary>
-[AttributeUsage(AttributeTargets.Property)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 public class Ignore : Attribute
 {
     public Ignore()
@@ -40,7 +40,7 @@ public class Ignore : Attribute
 /// <summary>
 /// 定义列名
 /// </summary>
-[AttributeUsage(AttributeTargets.Property)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 public class ColumnName : Attribute
 {
     public ColumnName(string name)
@@ -54,7 +54,7 @@ public class ColumnName : Attribute
 /// <summary>
 /// 是否为主键
 /// </summary>
-[AttributeUsage(AttributeTargets.Property)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 public class PrimaryKey : Attribute
 {
     public PrimaryKey()
@@ -70,7 +70,7 @@ public class PrimaryKey : Attribute
 /// <summary>
 /// 是否非空
 /// </summary>
-[AttributeUsage(AttributeTargets.Property)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 public class NotNull : Attribute
 {
     public NotNull()

@@ -6,7 +6,6 @@ using System.IO;
 using UnityEngine;
 using MiniJSON;
 using Tts;
-using mj;
 using System.Linq;
 using jce;
 

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Text;
 using Manager;
 using Manager.EventManager;
-using tutudsp;
 using System;
 using MiniJSON;
 using Live2D.Cubism.Framework.Raycasting;
 using Live2D.Cubism.Framework.MotionFade;
 using Live2D.Cubism.Rendering;
 using UniNetWork;
-using UniX;
 
 namespace ModelAnimation
 {
@@ -1402,7 +1400,7 @@ namespace ModelAnimation
                 }
                 // Override writes must happen on the main thread. Off-thread calls are queued, and
                 // the clip is returned before it is applied.
-                if (UnityDirector.IsMainThread)
+                if (Loom.IsMainThread)
                 {
                     // Only the idle slot's clip is replaced. The current state is not restarted,
                     // so the switch happens without a visible jump.
@@ -1431,7 +1429,7 @@ namespace ModelAnimation
                 if (LogUtils.EnableLog)
                 {
                 }
-                if (UnityDirector.IsMainThread)
+                if (Loom.IsMainThread)
                 {
                     animatorOverrideController[idleClipName] = ac;
                     animator.SetBool(PARAM_AUTO_GO_TO_IDLE, false);

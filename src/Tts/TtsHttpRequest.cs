@@ -13,7 +13,7 @@ namespace Tts {
     /// Wraps one HttpWebRequest. The listener gets data chunks with isEnd false, then a final call
     /// with isEnd true. Responses arrive on a thread-pool thread, not Unity's main thread.
     /// </summary>
-    public class HttpRequest {
+    public class TtsHttpRequest {
         public delegate void OnRequestResult(int errCode, byte[] data, bool isEnd);
 
         private String url;
@@ -37,7 +37,7 @@ namespace Tts {
         /// </summary>
         protected int range = -1;
 
-        public HttpRequest(String url, String method, int timeout, OnRequestResult callback) {
+        public TtsHttpRequest(String url, String method, int timeout, OnRequestResult callback) {
             this.url = url;
             this.timeout = timeout;
             this.callback = callback;
