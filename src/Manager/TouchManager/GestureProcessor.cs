@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core;
 using ModelAnimation;
-using ModelAnimation.Util;
 using UnityEngine;
 
 
