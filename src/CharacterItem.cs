@@ -66,7 +66,7 @@ public class CharacterItem : MonoBehaviour
                     var cfgJson = File.ReadAllText(cfgPath);
                     LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_SCENE cfgJson = " + cfgJson);
 
-                    var dict = Json.Deserialize(cfgJson) as Dictionary<String, Object>;
+                    var dict = Json.Deserialize(cfgJson) as Dictionary<String, object>;
                     LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_SCENE dict = " + dict);
 
                     // Without a "loadingUi" section nothing is raised; a missing key inside it
@@ -113,7 +113,7 @@ public class CharacterItem : MonoBehaviour
                {
                    var cfgJson = File.ReadAllText(ResourceUtils.GetCfgPathStr(botId,resInfo));
                    LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_SCENE cfgJson = " + cfgJson);
-                   var sceneDict = Json.Deserialize(cfgJson) as Dictionary<String, Object>;
+                   var sceneDict = Json.Deserialize(cfgJson) as Dictionary<String, object>;
                    LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_SCENE sceneDict = " + sceneDict + " " + sceneDict.Count + " " + sceneDict.Keys + " " + sceneDict.Values);
 
 
@@ -176,7 +176,7 @@ public class CharacterItem : MonoBehaviour
                     var cfgJson = File.ReadAllText(ResourceUtils.GetCfgPathStr(botId,resInfo));
                     LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_BOT botId = " + botId + ", cfgJson = " + cfgJson);
 
-                    var dict = Json.Deserialize(cfgJson) as Dictionary<String, Object>;
+                    var dict = Json.Deserialize(cfgJson) as Dictionary<String, object>;
                     if (dict == null)
                     {
                         LogUtils.d("kpm Unity--->CharacterItem " + cfgJson + " convert to dict is null");
@@ -185,7 +185,7 @@ public class CharacterItem : MonoBehaviour
                     LogUtils.d("kpm Unity--->CharacterItem UAVATA_RESOURCE_TYPE_BOT botId = " + botId + " " + dict);
                     // The config is keyed by the bot id as a string; a missing key throws and goes
                     // to OnErr.
-                    var botInfoJson = dict[Convert.ToString(botId)] as Dictionary<String, Object>;
+                    var botInfoJson = dict[Convert.ToString(botId)] as Dictionary<String, object>;
                     if (botInfoJson == null)
                     {
                         LogUtils.d("kpm Unity--->CharacterItem " + cfgJson + " dict get " + botId + " to avatarInfoJson is null");
@@ -193,7 +193,7 @@ public class CharacterItem : MonoBehaviour
                     }
 
                     // rig
-                    var rigInfoJson = botInfoJson["rig"] as Dictionary<String, Object>;
+                    var rigInfoJson = botInfoJson["rig"] as Dictionary<String, object>;
                     LogUtils.d("kpm Unity--->CharacterItem ===rigInfoJson==>" + rigInfoJson);
                     if (rigInfoJson == null)
                     {
@@ -211,7 +211,7 @@ public class CharacterItem : MonoBehaviour
                     avatarInfo.avatarRigInfo = rigInfo;
 
                     // suit
-                    var suitJson = botInfoJson["suit"] as Dictionary<String, Object>;
+                    var suitJson = botInfoJson["suit"] as Dictionary<String, object>;
                     LogUtils.d("kpm Unity--->CharacterItem ==>suitJson==>" + suitJson);
                     if (suitJson == null)
                     {
@@ -220,7 +220,7 @@ public class CharacterItem : MonoBehaviour
                     }
                     foreach (var item in suitJson)
                     {
-                        var suitInfoJson = item.Value as Dictionary<String, Object>;
+                        var suitInfoJson = item.Value as Dictionary<String, object>;
                         if (suitInfoJson == null)
                         {
                             LogUtils.d("kpm Unity--->CharacterItem " + cfgJson + " " + item.Value + " to suitInfoJson is null");
@@ -250,7 +250,7 @@ public class CharacterItem : MonoBehaviour
                     }
 
                     // action
-                    var actionJson = botInfoJson["action"] as Dictionary<String, Object>;
+                    var actionJson = botInfoJson["action"] as Dictionary<String, object>;
                     LogUtils.d("kpm Unity--->CharacterItem ==>actionJson==>" + actionJson);
                     if (actionJson == null)
                     {
@@ -259,7 +259,7 @@ public class CharacterItem : MonoBehaviour
                     }
                     foreach (var item in actionJson)
                     {
-                        var actionInfoJson = item.Value as Dictionary<String, Object>;
+                        var actionInfoJson = item.Value as Dictionary<String, object>;
                         if (actionInfoJson == null)
                         {
                             LogUtils.d("kpm Unity--->CharacterItem " + cfgJson + " " + item.Value + " to actionInfoJson is null");

@@ -1,6 +1,5 @@
 using Live2D.Cubism.Core;
 using Live2D.Cubism.Framework;
-using Live2D.Cubism.Trial.Serialization;
 using System;
 using System.Collections;
 using System.Collections.Generic;

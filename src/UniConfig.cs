@@ -409,7 +409,11 @@ public class UniConfig
         /// <summary>
         /// Set to 99 so that values can be added before it without moving it.
         /// </summary>
-        TERMINAL = 99
+        TERMINAL = 99,
+        // Older names of task types 5 and 7, kept for TouchEventListener (the Live2D touch path
+        // checks the same numbers 6, 7 and 12 directly).
+        IDLE = SHORT_IDLE,
+        AUTO_WAKED_UP = DANCE
     }
 
     public enum WEATHER_SUBTYPE
@@ -484,7 +488,25 @@ public class UniConfig
         CHAT36,
         CHAT37,
         CHAT38,
-        CHAT39
+        CHAT39,
+        // Names of chat types by their use (see chatDic): plain chat, the two generic dances
+        // (item 0), the four dances of bot 14004 and of bot 14005 (items 20102..20105), and the
+        // wallpaper chats (item 50102).
+        UNI_CHAT = CHAT1,
+        DANCE_1_CHAT = CHAT13,
+        DANCE_2_CHAT = CHAT14,
+        DANCE_3_CHAT = CHAT15,
+        DANCE_4_CHAT = CHAT16,
+        DANCE_5_CHAT = CHAT17,
+        DANCE_6_CHAT = CHAT27,
+        DANCE_7_CHAT = CHAT28,
+        DANCE_8_CHAT = CHAT29,
+        DANCE_9_CHAT = CHAT30,
+        DANCE_10_CHAT = CHAT31,
+        CHAT_ITEM_19 = CHAT19,
+        CHAT_ITEM_33 = CHAT33,
+        CHAT_ITEM_36 = CHAT36,
+        CHAT_ITEM_39 = CHAT39
     }
 
     //emotion speech下的气泡谈话结果subType
@@ -654,6 +676,76 @@ public class UniConfig
         {CHAT_TYPE.CHAT39, 50102 }
 
     };
+
+    // Dance item ids.
+    public const int ITEM_ID_20102 = 20102;
+    public const int ITEM_ID_20103 = 20103;
+    public const int ITEM_ID_20104 = 20104;
+    public const int ITEM_ID_20105 = 20105;
+
+    /// <summary>
+    /// Name of the Live2D drawable that counts as the chest; the same name as the 3D chest collider.
+    /// </summary>
+    public const string ZENNEMEX_TOUCH_CHEST = CHEST;
+
+    /// <summary>
+    /// Condition-weight ids (keys of TTSSpeechCacheManager's weight map, 1 to 11).
+    /// </summary>
+    public enum JsonEvent
+    {
+        HELLO = 1,
+        ALARM,
+        TOUCH_HOT,
+        TOUCH_HOT_HEAD,
+        TOUCH_HOT_ARM,
+        TOUCH_HOT_LEG,
+        TOUCH,
+        TOUCH_HEAD,
+        TOUCH_ARM,
+        TOUCH_STOMACH,
+        TOUCH_LEG
+    }
+
+    /// <summary>
+    /// Default condition keys that SACondition fills: 4, 5 (mood) and 6, so that a condition whose
+    /// sender sets only the type and part still holds every key a speech strategy is matched on.
+    /// </summary>
+    public enum COND_TYPE
+    {
+        COND_TYPE_SELECT_CITY = 4,
+        COND_TYPE_MOODVALUE = 5,
+        COND_TYPE_TEACH = 6
+    }
+
+    public enum COND_MOOD_TYPE
+    {
+        COND_MOOD_IDLE = 0
+    }
+
+    /// <summary>
+    /// Condition keys of an item action: key 1 is the task type, key 2 the item's action.
+    /// </summary>
+    public enum Action_Cond_Key
+    {
+        ACTION_TYPE = 1,
+        ITEM_ID = 2
+    }
+
+    public enum Action_Type
+    {
+        ITEM = (int)SPEECH_ACTION_TYPE.ITEM_ACTION
+    }
+
+    /// <summary>
+    /// Report types of touches on the avatar (jce.EUserActionType values).
+    /// </summary>
+    public enum USER_REPORT_TYPE
+    {
+        atWAIST = (int)jce.EUserActionType.E_USER_ACTION_TYPE_APP_PRURITUS_DAJI,
+        atHAND = (int)jce.EUserActionType.E_USER_ACTION_TYPE_APP_TOUCH_DAJI_HAND,
+        atHEAD = (int)jce.EUserActionType.E_USER_ACTION_TYPE_APP_TOUCH_DAJI_HEAD,
+        atTAIL = (int)jce.EUserActionType.E_USER_ACTION_TYPE_APP_TOUCH_DAJI_TAIL
+    }
 
     public const int NO_EFFECT_ID = 70000;
     public const int WALLPAPER_ID = 50102;

@@ -8,7 +8,6 @@ using System;
 using MiniJSON;
 using Live2D.Cubism.Framework.Raycasting;
 using Live2D.Cubism.Framework.MotionFade;
-using Live2D.Cubism.Rendering;
 using UniNetWork;
 
 namespace ModelAnimation

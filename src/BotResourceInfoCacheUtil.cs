@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Table resinfos: one row per bot, config version and resource type, with the package's
+/// download and unzip state.
+/// </summary>
+public class BotResourceInfoCacheUtil
+{
+    private const String TAG = "BotResourceInfoCacheUtil";
+
+    private static BotResourceInfoCacheUtil m_instance;
+
+    private static object m_lockObj = new object();
+
+    private BotResourceInfoCacheUtil()
+    {
+    }
+
+    public static BotResourceInfoCacheUtil GetInstance()
+    {
+        if (m_instance == null)
+        {
+            lock (m_lockObj)
+            {
+                if (m_instance == null)
+                {
+                    m_instance = new BotResourceInfoCacheUtil();
+                }
+            }
+        }
+
+        return m_instance;
+    }
+
+    public void CreateTable()
+    {
+        DbHandler dbHandler = OrmSqliteScript.GetInstance().GetDb();
+        if (dbHandler != null)
+        {
+            dbHandler.CreateTable<ResInfo>();
+        }
+        else
+        {
+            LogUtils.e(TAG, "CreateTable called but db is not loaded yet.");
+        }
+    }
+
+    /// <summary>
+    /// The cached packages of the bot's config version with their local states checked.
+    /// </summary>
+    public BotResInfos GetResInfos(int botId, int avcVersion)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void SaveResInfos(BotResInfos infos)
+    {
+        foreach (ResInfo resInfo in infos.infos.Values)
+        {
+            SaveResInfo(resInfo);
+        }
+    }
+
+    /// <summary>
+    /// Inserts the package, or replaces the row of the same bot, version and resource type.
+    /// </summary>
+    public void SaveResInfo(ResInfo resInfo)
+    {
+        DbHandler dbHandler = OrmSqliteScript.GetInstance().GetDb();
+        if (dbHandler == null)
+        {
+            LogUtils.e(TAG, "SaveResInfo called but db is not loaded yet.");
+            return;
+        }
+        string[] conds = { "botId=" + resInfo.botId, "avcVersion=" + resInfo.avcVersion, "resType=" + resInfo.resType };
+        if (dbHandler.Select<ResInfo>(conds) != null)
+        {
+            dbHandler.Update(resInfo, conds);
+        }
+        else
+        {
+            dbHandler.Insert(resInfo);
+        }
+    }
+
+    /// <summary>
+    /// The highest config version with cached packages for the bot, -1 when none.
+    /// </summary>
+    public int GetLatestAvcVersion(int botId)
+    {
+        DbHandler dbHandler = OrmSqliteScript.GetInstance().GetDb();
+        if (dbHandler == null)
+        {
+            LogUtils.e(TAG, "GetLatestAvcVersion called but db is not loaded yet.");
+            return -1;
+        }
+        List<ResInfo> rows = dbHandler.List<ResInfo>("botId=" + botId);
+        int version = -1;
+        if (rows != null)
+        {
+            foreach (ResInfo row in rows)
+            {
+                version = Math.Max(version, row.avcVersion);
+            }
+        }
+        return version;
+    }
+}
