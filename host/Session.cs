@@ -1,0 +1,93 @@
+// The start: sets the engine stand-in up (data folder, platform Android), connects the Android host
+// stand-in, loads the first scene and carries out the typed commands that stand for what the Android
+// host and the person at the touch screen do.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public class Session
+    {
+        public const string FirstScene = "UAMain";
+        public const float FrameTime = 1f / 30;
+
+        readonly Action<string> output;
+
+        public Session(string dataFolder, Action<string> output)
+        {
+            this.output = output;
+            Directory.CreateDirectory(dataFolder);
+            Application.DataFolder = Path.GetFullPath(dataFolder);
+            Application.platform = RuntimePlatform.Android;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+        /// <summary>Loads the first scene; its Init object wakes and boots the app.</summary>
+        public void Start()
+        {
+            SceneManager.LoadScene(FirstScene);
+            EngineLoop.Step(FrameTime);
+        }
+
+        /// <summary>Runs frames for the given seconds of game time.</summary>
+        public void Wait(float seconds) => EngineLoop.Advance(seconds, FrameTime);
+
+        /// <summary>Carries out one typed command; returns false for quit. `wait` runs frames here.</summary>
+        public bool Execute(string line)
+        {
+            string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) return true;
+            switch (w[0])
+            {
+                case "tap":
+                    GameObject go = GameObject.Find(string.Join(" ", w.Skip(1)));
+                    if (!UnityEngine.UI.UIInput.Tap(go)) output("tap: nothing to press at " + string.Join(" ", w.Skip(1)));
+                    break;
+                case "key":
+                    if (w.Length > 1 && w[1] == "back") Input.PressKey(KeyCode.Escape);
+                    break;
+                case "touch":
+                    Vector2 at = new Vector2(F(w[1]), F(w[2]));
+                    Input.MouseDown(at);
+                    Input.MouseUp(at);
+                    break;
+                case "drag":
+                    Vector2 from = new Vector2(F(w[1]), F(w[2])), to = new Vector2(F(w[3]), F(w[4]));
+                    Input.MouseDown(from);
+                    for (int i = 1; i <= 5; i++) Input.MouseMove(Vector2.Lerp(from, to, i / 5f));
+                    Input.MouseUp(to);
+                    break;
+                case "java":
+                    object ret = AndroidHost.CallProxy(w[1], w[2], w.Skip(3).Cast<object>().ToArray());
+                    if (ret != null) output("java: " + ret);
+                    break;
+                case "mic":
+                    Microphone.WavPath = w.Length > 1 ? Path.GetFullPath(w[1]) : null;
+                    break;
+                case "net":
+                    Application.internetReachability = w[1] == "off"
+                        ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
+                case "wait":
+                    Wait(F(w[1]));
+                    break;
+                case "screen":
+                    foreach (string l in UnityEngine.UI.UIInput.ScreenLines()) output(l);
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    output("unknown command: " + w[0]);
+                    break;
+            }
+            return true;
+        }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    }
+}

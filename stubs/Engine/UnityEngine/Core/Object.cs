@@ -1,0 +1,405 @@
+// Stand-in for the engine's object model: Object, GameObject, Component, Behaviour, MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class Object
+    {
+        static int lastId;
+        static readonly List<WeakReference<Object>> allObjects = new List<WeakReference<Object>>();
+        int instanceId = Interlocked.Increment(ref lastId);
+        string objectName = "";
+        internal bool destroyed;
+
+        public Object() { lock (allObjects) allObjects.Add(new WeakReference<Object>(this)); }
+
+        internal static List<Object> AllLive()
+        {
+            lock (allObjects)
+            {
+                allObjects.RemoveAll(w => !w.TryGetTarget(out Object o) || o.destroyed);
+                return allObjects.Select(w => w.TryGetTarget(out Object o) ? o : null).Where(o => o is not null).ToList();
+            }
+        }
+        internal Object ShallowCopy()
+        {
+            var copy = (Object)MemberwiseClone();
+            copy.instanceId = Interlocked.Increment(ref lastId);
+            lock (allObjects) allObjects.Add(new WeakReference<Object>(copy));
+            return copy;
+        }
+
+        public virtual string name { get => objectName; set => objectName = value ?? ""; }
+        public HideFlags hideFlags { get; set; }
+        public int GetInstanceID() => instanceId;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+        public override int GetHashCode() => instanceId;
+        public override bool Equals(object other) => other is Object o ? ReferenceEquals(this, o) : other == null && destroyed;
+
+        static bool IsNull(Object o) => o is null || o.destroyed;
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            EngineLoop.ScheduleDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (IsNull(obj)) return;
+            if (obj is GameObject go) go.DestroyNow();
+            else if (obj is Component c) c.DestroyNow();
+            else obj.destroyed = true;
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
+        }
+
+        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
+        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null);
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, (position, rotation));
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, (position, rotation));
+        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
+            foreach (GameObject root in SceneRegistry.Roots)
+                foreach (GameObject go in root.transform.SelfAndDescendants().Select(t => t.gameObject))
+                {
+                    if (!go.activeInHierarchy) continue;
+                    if (type.IsInstanceOfType(go)) found.Add(go);
+                    foreach (Component c in go.components)
+                        if (type.IsInstanceOfType(c)) found.Add(c);
+                }
+            return found.ToArray();
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool isAsset, dontDestroyOnLoad, everActive;
+        internal bool activeFlag = true;
+        string tagName = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, Array.Empty<Type>()) { }
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool asAsset)
+        {
+            this.name = name;
+            isAsset = asAsset;
+            components.Add(new Transform { owner = this });
+            if (!asAsset) SceneRegistry.AddRoot(this);
+        }
+
+        public Transform transform => (Transform)components[0];
+        public GameObject gameObject => this;
+        public int layer { get; set; }
+        public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
+        public bool CompareTag(string t) => tagName == t;
+        public bool activeSelf => activeFlag;
+        /// <summary>The engine's older name: reads activeInHierarchy, sets the object's own flag.</summary>
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool activeInHierarchy => !destroyed && !isAsset && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (activeFlag == value || destroyed) return;
+            var before = transform.SelfAndDescendants().Select(t => (t.gameObject, t.gameObject.activeInHierarchy)).ToList();
+            activeFlag = value;
+            foreach (var (go, was) in before) go.ActiveChanged(was);
+        }
+
+        internal void ActiveChanged(bool wasActive)
+        {
+            bool now = activeInHierarchy;
+            if (now == wasActive) return;
+            if (now)
+            {
+                everActive = true;
+                foreach (Component c in components.ToArray())
+                    if (c is MonoBehaviour mb && !c.destroyed) mb.Activate();
+            }
+            else
+            {
+                foreach (Component c in components.ToArray())
+                    if (c is MonoBehaviour mb) mb.Deactivate();
+            }
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform)) return transform is RectTransform rt ? rt : ReplaceTransform(new RectTransform());
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.owner = this;
+            components.Add(c);
+            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
+                foreach (Type rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+            if (activeInHierarchy && c is MonoBehaviour mb) { everActive = true; mb.Activate(); }
+            return c;
+        }
+
+        internal Transform ReplaceTransform(Transform nt)
+        {
+            Transform old = transform;
+            nt.owner = this;
+            nt.CopyFrom(old);
+            components[0] = nt;
+            old.destroyed = true;
+            return nt;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
+            return null;
+        }
+        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public Component GetComponentInChildren(Type type, bool includeInactive) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            var list = new List<Component>();
+            Collect(transform, type, includeInactive, list);
+            return list.ToArray();
+        }
+        static void Collect(Transform t, Type type, bool includeInactive, List<Component> list)
+        {
+            GameObject go = t.gameObject;
+            if (!includeInactive && !go.activeFlag) return;
+            list.AddRange(go.GetComponents(type));
+            foreach (Transform child in t.children.ToArray()) Collect(child, type, includeInactive, list);
+        }
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Component c = t.gameObject.GetComponent(type);
+                if (c != null) return c;
+            }
+            return null;
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed)
+                    received |= Messages.Send(mb, methodName, value, true);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            string[] parts = name.Trim('/').Split('/');
+            foreach (GameObject root in SceneRegistry.Roots)
+            {
+                if (!root.activeInHierarchy) continue;
+                if (name.Contains('/'))
+                {
+                    if (root.name != parts[0] && name.StartsWith("/")) continue;
+                    Transform t = root.name == parts[0] ? root.transform.Find(string.Join("/", parts.Skip(1))) : null;
+                    if (t == null && !name.StartsWith("/")) t = FindPathBelow(root.transform, parts);
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                else
+                {
+                    foreach (Transform t in root.transform.SelfAndDescendants())
+                        if (t.name == name && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+            }
+            return null;
+        }
+        static Transform FindPathBelow(Transform start, string[] parts)
+        {
+            foreach (Transform t in start.SelfAndDescendants())
+                if (t.name == parts[0])
+                {
+                    Transform hit = parts.Length == 1 ? t : t.Find(string.Join("/", parts.Skip(1)));
+                    if (hit != null) return hit;
+                }
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (GameObject root in SceneRegistry.Roots)
+                foreach (Transform t in root.transform.SelfAndDescendants())
+                    if (t.gameObject.tagName == tag && t.gameObject.activeInHierarchy) list.Add(t.gameObject);
+            return list.ToArray();
+        }
+
+        internal void DestroyNow()
+        {
+            if (destroyed) return;
+            if (activeInHierarchy) SetActiveForDestroy();
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+            foreach (Component c in components.ToArray().Reverse())
+                if (c is MonoBehaviour mb && mb.awoken) Messages.Call(mb, "OnDestroy");
+            transform.parentT?.children.Remove(transform);
+            transform.parentT = null;
+            SceneRegistry.RemoveRoot(this);
+            foreach (Component c in components) { c.destroyed = true; if (c is MonoBehaviour mb) EngineLoop.StopCoroutinesOf(mb, null); }
+            destroyed = true;
+        }
+        void SetActiveForDestroy()
+        {
+            var before = transform.SelfAndDescendants().Select(t => (t.gameObject, t.gameObject.activeInHierarchy)).ToList();
+            activeFlag = false;
+            foreach (var (go, was) in before) go.ActiveChanged(was);
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject owner;
+        public GameObject gameObject => owner;
+        public Transform transform => owner?.transform;
+        public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
+        public string tag { get => owner.tag; set => owner.tag = value; }
+        public bool CompareTag(string t) => owner.CompareTag(t);
+
+        public T GetComponent<T>() => owner.GetComponent<T>();
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+        public Component GetComponent(string type) => owner.GetComponent(type);
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type) => owner.GetComponentInChildren(type);
+        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+        public void SendMessage(string methodName) => owner.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
+
+        internal virtual void DestroyNow()
+        {
+            if (destroyed) return;
+            if (this is Transform) { owner.DestroyNow(); return; }
+            if (this is MonoBehaviour mb)
+            {
+                if (mb.awoken && mb.enabled && owner.activeInHierarchy) mb.Deactivate();
+                if (mb.awoken) Messages.Call(mb, "OnDestroy");
+                EngineLoop.StopCoroutinesOf(mb, null);
+            }
+            owner.components.Remove(this);
+            destroyed = true;
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        bool isEnabled = true;
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (this is MonoBehaviour mb && owner != null && owner.activeInHierarchy && !destroyed)
+                {
+                    if (value) mb.Activate(); else Messages.Call(mb, "OnDisable");
+                }
+            }
+        }
+        public bool isActiveAndEnabled => isEnabled && !destroyed && owner != null && owner.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started;
+
+        internal void Activate()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                Messages.Call(this, "Awake");
+                if (destroyed || !gameObject.activeInHierarchy) return;
+            }
+            if (enabled) Messages.Call(this, "OnEnable");
+        }
+        internal void Deactivate()
+        {
+            if (awoken && enabled) Messages.Call(this, "OnDisable");
+            EngineLoop.StopCoroutinesOf(this, null);
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo m = Messages.Find(GetType(), methodName);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+            return EngineLoop.StartCoroutine(this, routine, methodName);
+        }
+        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutine(this, c => c.Root == routine);
+        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutine(this, c => c == routine);
+        public void StopCoroutine(string methodName) => EngineLoop.StopCoroutine(this, c => c.MethodName == methodName);
+        public void StopAllCoroutines() => EngineLoop.StopCoroutinesOf(this, null);
+
+        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

@@ -1,0 +1,150 @@
+// Stand-in for the engine's event system as a finger drives it: a tap or a drag on a UI object sends
+// the pointer and drag events to its handlers, and ScreenLines describes what the canvases show.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public static class UIInput
+    {
+        // Presses and releases the object: pointer down goes to the nearest object up the hierarchy that
+        // handles it, up to that object, and click too when that object is also the nearest click handler.
+        public static bool Tap(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy)
+                return false;
+            Vector2 at = ScreenPoint(go);
+            var data = new PointerEventData { position = at, pressPosition = at };
+            GameObject press = Press(go, data);
+            GameObject click = HandlerOf<IPointerClickHandler>(go);
+            if (press != null)
+                Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
+            if (press != null && press == click)
+                Execute<IPointerClickHandler>(click, data, (h, d) => h.OnPointerClick(d));
+            return press != null;
+        }
+
+        // Presses at `from`, drags in steps to `to` and releases; no click follows a drag.
+        public static bool Drag(GameObject go, Vector2 from, Vector2 to)
+        {
+            if (go == null || !go.activeInHierarchy)
+                return false;
+            var data = new PointerEventData { position = from, pressPosition = from };
+            GameObject press = Press(go, data);
+            GameObject drag = HandlerOf<IDragHandler>(go);
+            if (drag != null)
+            {
+                if (press != null && press != drag)
+                {
+                    Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
+                    press = null;
+                }
+                Execute<IBeginDragHandler>(drag, data, (h, d) => h.OnBeginDrag(d));
+                const int steps = 5;
+                for (int i = 1; i <= steps; i++)
+                {
+                    Vector2 p = Vector2.Lerp(from, to, i / (float)steps);
+                    data.delta = p - data.position;
+                    data.position = p;
+                    Execute<IDragHandler>(drag, data, (h, d) => h.OnDrag(d));
+                }
+            }
+            if (press != null)
+                Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
+            if (drag != null)
+                Execute<IEndDragHandler>(drag, data, (h, d) => h.OnEndDrag(d));
+            return press != null || drag != null;
+        }
+
+        // One line per active object under each root canvas: its path, then what its enabled
+        // components show (text, image, raw image, button, toggle, slider).
+        public static List<string> ScreenLines()
+        {
+            var lines = new List<string>();
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
+                if (canvas.rootCanvas == canvas)
+                    Describe(canvas.transform, lines);
+            return lines;
+        }
+
+        private static void Describe(Transform t, List<string> lines)
+        {
+            if (!t.gameObject.activeSelf)
+                return;
+            var sb = new StringBuilder(PathOf(t));
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                if (c is Behaviour b && !b.enabled)
+                    continue;
+                switch (c)
+                {
+                    case Text text: sb.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"'); break;
+                    case Image image: sb.Append(" image=").Append(image.overrideSprite != null ? image.overrideSprite.name : "none"); break;
+                    case RawImage raw: sb.Append(" rawimage=").Append(raw.texture != null ? raw.texture.name : "none"); break;
+                    case Button button: sb.Append(button.interactable ? " button" : " button(disabled)"); break;
+                    case Toggle toggle: sb.Append(toggle.isOn ? " toggle=on" : " toggle=off"); break;
+                    case Slider slider: sb.Append(" slider=").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
+                }
+            }
+            lines.Add(sb.ToString());
+            for (int i = 0; i < t.childCount; i++)
+                Describe(t.GetChild(i), lines);
+        }
+
+        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+        // The center of the object's rect in screen pixels: its place in the root canvas's rect, times
+        // the canvas scale (a world-space object gives its world position).
+        private static Vector2 ScreenPoint(GameObject go)
+        {
+            Vector3 world = go.transform is RectTransform rt ? rt.TransformPoint(rt.rect.center) : go.transform.position;
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            if (canvas == null || canvas.rootCanvas.renderMode == RenderMode.WorldSpace || !(canvas.rootCanvas.transform is RectTransform crt))
+                return world;
+            Vector2 local = crt.InverseTransformPoint(world);
+            return (local - crt.rect.min) * canvas.rootCanvas.scaleFactor;
+        }
+
+        private static GameObject Press(GameObject go, PointerEventData data)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (Execute<IPointerDownHandler>(t.gameObject, data, (h, d) => h.OnPointerDown(d)))
+                    return t.gameObject;
+            return HandlerOf<IPointerClickHandler>(go);
+        }
+
+        private static GameObject HandlerOf<T>(GameObject go) where T : class
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                foreach (Component c in t.GetComponents<Component>())
+                    if (c is T && Valid(c))
+                        return t.gameObject;
+            return null;
+        }
+
+        private static bool Valid(Component c) => !(c is Behaviour b) || b.isActiveAndEnabled;
+
+        // Sends the event to each enabled handler on the object; a handler's exception is logged.
+        private static bool Execute<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> send) where T : class
+        {
+            bool handled = false;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (!(c is T handler) || !Valid(c))
+                    continue;
+                handled = true;
+                try
+                {
+                    send(handler, data);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            return handled;
+        }
+    }
+}
