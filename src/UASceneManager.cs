@@ -618,7 +618,7 @@ public class UASceneManager : MonoBehaviour
             return;
         }
         // The scene component model is registered under its scene name so the lookup on the next
-        // line and ShowAvatar can find it. Add throws if the key already exists.
+        // line and ShowAvatar can find it. Add replaces a key that is already there.
         mSceneDataModel.ObjAndTypes.Add("ModelInstance", "Avatar");
         pelnetroDataCenter.mSceneDataModels.Add(0, mSceneDataModel);
         SceneModel sm = new SceneModel();
