@@ -18,13 +18,17 @@ namespace Host
 
         readonly Action<string> output;
 
-        public Session(string dataFolder, Action<string> output)
+        /// <summary>The Android host's Java side, the backend and the file server.</summary>
+        public Services.ServicesHost Services { get; }
+
+        public Session(string dataFolder, Action<string> output, Services.Settings settings = null)
         {
             this.output = output;
             Directory.CreateDirectory(dataFolder);
             Application.DataFolder = Path.GetFullPath(dataFolder);
             Application.platform = RuntimePlatform.Android;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Services = global::Services.ServicesHost.Start(settings);
         }
 
         /// <summary>Loads the first scene; its Init object wakes and boots the app.</summary>
@@ -72,6 +76,7 @@ namespace Host
                 case "net":
                     Application.internetReachability = w[1] == "off"
                         ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    Services.SetNetwork(w[1] != "off");
                     break;
                 case "wait":
                     Wait(F(w[1]));

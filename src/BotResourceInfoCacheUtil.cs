@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 /// <summary>
 /// Table resinfos: one row per bot, config version and resource type, with the package's
@@ -47,11 +48,49 @@ public class BotResourceInfoCacheUtil
     }
 
     /// <summary>
-    /// The cached packages of the bot's config version with their local states checked.
+    /// The cached packages of the bot's config version, keyed by resource type, with their local
+    /// states checked against the disk: a package stays unzipped (STATE_RES_UNZIPPED) only while
+    /// its unzipped folder is there; otherwise it counts as downloaded (STATE_RES_DOWNLOADED)
+    /// while its zip is there, and as not downloaded (STATE_RES_NONE) without it. Never null:
+    /// with no cached package the result is empty and isLocalCached is false.
     /// </summary>
     public BotResInfos GetResInfos(int botId, int avcVersion)
     {
-        throw new NotImplementedException();
+        BotResInfos infos = new BotResInfos();
+        infos.botId = botId;
+        infos.avcVersion = avcVersion;
+        DbHandler dbHandler = OrmSqliteScript.GetInstance().GetDb();
+        if (dbHandler == null)
+        {
+            LogUtils.e(TAG, "GetResInfos called but db is not loaded yet.");
+            return infos;
+        }
+        List<ResInfo> rows = dbHandler.List<ResInfo>("botId=" + botId, "avcVersion=" + avcVersion);
+        if (rows == null)
+        {
+            return infos;
+        }
+        foreach (ResInfo resInfo in rows)
+        {
+            bool unzipped = resInfo.resLocalState == (int)UniAvataResLocalState.UAVATA_RESLOCALSTATE_SUCC
+                && !string.IsNullOrEmpty(resInfo.filePath) && Directory.Exists(resInfo.filePath);
+            if (unzipped)
+            {
+                resInfo.resLocalState = BotResInfos.STATE_RES_UNZIPPED;
+            }
+            else if (!string.IsNullOrEmpty(resInfo.zipFilePath) && File.Exists(resInfo.zipFilePath))
+            {
+                resInfo.resLocalState = BotResInfos.STATE_RES_DOWNLOADED;
+            }
+            else
+            {
+                resInfo.resLocalState = BotResInfos.STATE_RES_NONE;
+            }
+            infos.infos[resInfo.resType] = resInfo;
+        }
+        infos.isLocalCached = infos.infos.Count > 0;
+        LogUtils.i(TAG, "GetResInfos botId = " + botId + ", avcVersion = " + avcVersion + ", count = " + infos.infos.Count + ", full = " + infos.IsFullRes());
+        return infos;
     }
 
     public void SaveResInfos(BotResInfos infos)

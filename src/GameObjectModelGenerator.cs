@@ -1,9 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Builds the model of a scene object from its type name. An "Avatar" gets its skin model,
-/// registered under "AvatarSkinComponentModel" with no avatar yet: assigning the avatar info
-/// later (UASceneManager.ShowAvatar, ResLoadingUI) is what builds the character.
+/// Builds the model of a scene object from its type name. An "Avatar" gets its skin model under
+/// "AvatarSkinComponentModel", bound to the object, and is kept in the data center under
+/// "ModelInstance", where ShowAvatar (UASceneManager, ResLoadingUI) finds it. The skin model
+/// starts with the avatar now in use, which builds the character on the object; a later
+/// ShowAvatar with another avatar info rebuilds it.
 /// </summary>
 public static class GameObjectModelGenerator
 {
@@ -13,7 +15,18 @@ public static class GameObjectModelGenerator
         model.GOMType = type;
         if (type == UniConfig.GTYPE_AVATAR)
         {
-            model.Add(UniConfig.CTYPE_AVATA, new BindableValue<AvatarSkinComponentModel>(new AvatarSkinComponentModel(null)));
+            BindableValue<AvatarSkinComponentModel> skin = new BindableValue<AvatarSkinComponentModel>(new AvatarSkinComponentModel(null));
+            model.Add(UniConfig.CTYPE_AVATA, skin);
+            PelnetroDataCenter dataCenter = UASceneManager.self.GePelnetroDataCenter();
+            if (dataCenter != null)
+            {
+                dataCenter.mGameObjectModels.Add(UniConfig.TAG_MODELINSTANCE, model);
+            }
+            AvatarInfo avatarInfo = UASceneManager.self.GetCurAvatarInfo();
+            if (go != null && avatarInfo != null)
+            {
+                skin.value.avatarInfo.value = avatarInfo;
+            }
         }
         return model;
     }

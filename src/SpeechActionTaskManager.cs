@@ -633,7 +633,9 @@ public class SpeechActionTaskManager
                                     saPausedTaskqueue.RemoveAt(index);
                                 }
 
-                                saPausedTaskqueue.Add(runningTaskWrapper);
+                                // OnTaskPause, reached from Pause, has already listed the task and cleared
+                                // runningTaskWrapper; only a task that did not report is listed here.
+                                if (runningTaskWrapper != null) saPausedTaskqueue.Add(runningTaskWrapper);
                             }
                             else
                             {

@@ -449,7 +449,24 @@ namespace XLua
         public IUserDataDescriptor HandleRegistration(IUserDataDescriptor newDescriptor, IUserDataDescriptor oldDescriptor)
         {
             if (oldDescriptor != null) return oldDescriptor;
+            ConvertFunctionsFor(newDescriptor.Type);
             return newDescriptor is WrapDescriptor ? newDescriptor : new WrapDescriptor(newDescriptor);
+        }
+
+        /// <summary>A Lua function passed where a method or constructor of the type takes a delegate
+        /// becomes that delegate (e.g. Loom.QueueOnMainThread(function() ... end, 1)).</summary>
+        static void ConvertFunctionsFor(Type type)
+        {
+            const BindingFlags all = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            foreach (MethodBase m in type.GetMethods(all).Cast<MethodBase>().Concat(type.GetConstructors()))
+                foreach (ParameterInfo p in m.GetParameters())
+                {
+                    Type d = p.ParameterType;
+                    if (!typeof(Delegate).IsAssignableFrom(d) || d.IsAbstract || d.ContainsGenericParameters) continue;
+                    if (Script.GlobalOptions.CustomConverters.GetScriptToClrCustomConversion(DataType.Function, d) != null) continue;
+                    Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, d,
+                        v => LuaEnv.FromScript(v.Function.OwnerScript).translator.FromLua(v, d));
+                }
         }
 
         public bool AllowTypeAutoRegistration(Type type)

@@ -22,14 +22,23 @@ namespace UnityEngine
     public static class Views
     {
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static bool scriptsLoaded;
 
         public static Type FindType(string name)
         {
             lock (types)
             {
                 if (types.TryGetValue(name, out Type t)) return t;
+                // As the engine loads the game's script assemblies at start, the assemblies beside the
+                // program are loaded once, so a view can name a script nothing has touched yet.
+                if (!scriptsLoaded)
+                {
+                    scriptsLoaded = true;
+                    foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                        try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
+                }
                 var all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } });
-                t = all.FirstOrDefault(x => x.FullName == name) ?? all.Where(x => x.Name == name).OrderBy(x => x.Namespace == "UnityEngine" ? 0 : 1).FirstOrDefault();
+                t = all.FirstOrDefault(x => x.FullName == name) ?? all.Where(x => x.Name == name).OrderBy(x => x.Namespace == "UnityEngine" ? 0 : x.Assembly == typeof(Object).Assembly ? 1 : x.Assembly.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine") ? 2 : 3).FirstOrDefault();
                 types[name] = t;
                 return t;
             }

@@ -78,10 +78,25 @@ namespace UnityEngine
         public static object Unwrap(AndroidJavaObject o) => o?.instance;
         public static string ClassOf(AndroidJavaObject o) => o?.className;
 
-        /// <summary>Forgets every handler, constructor, static field and proxy.</summary>
+        static readonly List<Func<string, AndroidJavaObject>> names = new List<Func<string, AndroidJavaObject>>();
+        /// <summary>Lets a typed word stand for a Java object where a proxy method takes one (e.g. a host
+        /// task kept under that name); the first resolver that knows the word wins.</summary>
+        public static void RegisterName(Func<string, AndroidJavaObject> resolve)
+        {
+            lock (gate) names.Add(resolve);
+        }
+        internal static AndroidJavaObject Named(string word)
+        {
+            Func<string, AndroidJavaObject>[] all;
+            lock (gate) all = names.ToArray();
+            foreach (var resolve in all) { AndroidJavaObject o = resolve(word); if (o != null) return o; }
+            return null;
+        }
+
+        /// <summary>Forgets every handler, constructor, static field, proxy and name.</summary>
         public static void Clear()
         {
-            lock (gate) { handlers.Clear(); constructors.Clear(); statics.Clear(); proxies.Clear(); }
+            lock (gate) { handlers.Clear(); constructors.Clear(); statics.Clear(); proxies.Clear(); names.Clear(); }
         }
 
         internal static object Construct(string className, object[] args)
@@ -141,7 +156,7 @@ namespace UnityEngine
         {
             if (value == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (t.IsInstanceOfType(value)) return value;
-            if (typeof(AndroidJavaObject).IsAssignableFrom(t)) return AndroidHost.Wrap(value);
+            if (typeof(AndroidJavaObject).IsAssignableFrom(t)) return (value is string word ? AndroidHost.Named(word) : null) ?? AndroidHost.Wrap(value);
             if (value is AndroidJavaObject jo) return ConvertTo(jo.instance, t);
             if (t == typeof(string)) return value.ToString();
             if (t.IsEnum) return Enum.ToObject(t, value);

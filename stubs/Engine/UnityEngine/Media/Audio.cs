@@ -325,7 +325,9 @@ namespace UnityEngine
         static int sourceRate = 16000, sourcePos;
         static AudioClip recording;
         static bool looping;
-        static readonly Stopwatch clock = new Stopwatch();
+        // The microphone hears as the frame loop's clock passes (Time.realtimeSinceStartup), so a run
+        // that steps frames faster or slower than the wall clock still hears the file at its pace.
+        static float startTime;
         static long written;
 
         public static string WavPath
@@ -360,7 +362,7 @@ namespace UnityEngine
                 recording.beforeRead = Fill;
                 looping = loop;
                 written = 0;
-                clock.Restart();
+                startTime = Time.realtimeSinceStartup;
                 return recording;
             }
         }
@@ -372,7 +374,6 @@ namespace UnityEngine
                 Fill();
                 if (recording != null) recording.beforeRead = null;
                 recording = null;
-                clock.Stop();
             }
         }
 
@@ -398,7 +399,7 @@ namespace UnityEngine
             {
                 AudioClip clip = recording;
                 if (clip == null) return;
-                long due = (long)(clock.Elapsed.TotalSeconds * clip.frequency);
+                long due = (long)((Time.realtimeSinceStartup - startTime) * (double)clip.frequency);
                 if (!looping && due > clip.samples) due = clip.samples;
                 if (due <= written) return;
                 var chunk = new float[due - written];
@@ -411,7 +412,7 @@ namespace UnityEngine
                 sourcePos += (int)(chunk.Length * ratio);
                 clip.SetData(chunk, (int)(written % clip.samples));
                 written = due;
-                if (!looping && written >= clip.samples) { clip.beforeRead = null; recording = null; clock.Stop(); }
+                if (!looping && written >= clip.samples) { clip.beforeRead = null; recording = null; }
             }
         }
     }
