@@ -38,6 +38,8 @@ namespace Host
                     EngineLoop.StopRequested = true;
             };
             EngineLoop.Run();
+            // The app's worker threads end with the process, as they do when Android ends the app.
+            Environment.Exit(0);
             return 0;
         }
     }

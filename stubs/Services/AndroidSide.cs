@@ -73,6 +73,7 @@ namespace Services
             AndroidHost.SetStaticField("com.tencent.nbf.basecore.GlobalDebug", "ENV_SWITCH_ENBLE", settings.DebugLogSwitch);
 
             AndroidHost.Register(BridgeClass, "getInstance", (self, a) => Bridge);
+            JavaTasks.Install();
 
             // Proxies C# hands over; UnityUtilInterface also learns who is logged in.
             foreach (string m in new[] { "setASRUnityInterface", "setTtsPlayer", "setModelAnimator", "setNetWorkUnityInterface",

@@ -278,7 +278,8 @@ namespace Services
         /// <summary>Today's weather at the request's location: sky and temperatures from latitude and date.</summary>
         static string Weather(LbsData lbs, out string say)
         {
-            double lat = lbs?.location != null ? lbs.location.latitude : 30;
+            // The host reports degrees times 10^6.
+            double lat = lbs?.location != null ? lbs.location.latitude / 1e6 : 30;
             int day = DateTime.Now.DayOfYear;
             string[] skies = { "晴", "多云", "小雨", "阴" };
             string sky = skies[(day + (int)Math.Abs(lat)) % skies.Length];

@@ -6,7 +6,7 @@
 // Like the host's own tasks, a task tells Unity of its state changes through TaskMangerUnityInterface.
 //
 // A typed `java TaskMangerUnityInterface <method> <word>` names the task: the word `name:type[:options]`
-// creates a task of that speech-action type (its condition: 1 -> type) and keeps it under its name;
+// creates a task of that speech-action type (its condition: 1 -> type, 2 -> subtype 0) and keeps it under its name;
 // options, comma-separated, are more condition entries `key=value`, `pause` (the task may be paused)
 // and `single` (single instance). The plain `name` is the task kept before. For example:
 //     java TaskMangerUnityInterface submitTask talk1:4:pause
@@ -82,6 +82,7 @@ namespace Services
             this.name = name;
             this.type = type;
             condMap[1] = type;
+            condMap[2] = 0;
         }
 
         public JavaMap getCondMap() => new JavaMap(condMap);
