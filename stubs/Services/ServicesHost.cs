@@ -38,6 +38,7 @@ namespace Services
             Files = new FileServer(settings.HttpHost, settings.HttpPort, log);
             Catalogue = new Catalogue(settings.ContentFolder, settings.ServeFolder) { BaseUrl = Files.BaseUrl };
             Files.AddFiles("/res/", (path, query) => Catalogue.FileFor(path));
+            TtsServer.Install(Files);
             Files.AddFiles("/img/", (path, query) => path.Contains("..") ? null : Path.Combine(settings.ContentFolder, "img", path));
             Backend = new Backend(settings, Catalogue, log);
             Android = new AndroidSide(settings, Catalogue, Backend, log);
