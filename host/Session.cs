@@ -28,7 +28,22 @@ namespace Host
             Application.DataFolder = Path.GetFullPath(dataFolder);
             Application.platform = RuntimePlatform.Android;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Services = global::Services.ServicesHost.Start(settings);
+            Services = global::Services.ServicesHost.Start(settings ?? HostSettings(dataFolder));
+        }
+
+        /// <summary>The host's settings: the defaults, changed by the lines "Field=value" of &lt;data folder&gt;/host.settings
+        /// (e.g. IsWallPaperProcess=true: the host runs Unity as its wallpaper process; IsBuildForCar=true).</summary>
+        static Services.Settings HostSettings(string dataFolder)
+        {
+            var s = new Services.Settings();
+            string file = Path.Combine(dataFolder, "host.settings");
+            if (File.Exists(file))
+                foreach (string[] kv in File.ReadAllLines(file).Select(l => l.Split('=', 2)).Where(kv => kv.Length == 2))
+                {
+                    var f = typeof(Services.Settings).GetField(kv[0].Trim());
+                    if (f != null) f.SetValue(s, Convert.ChangeType(kv[1].Trim(), f.FieldType, CultureInfo.InvariantCulture));
+                }
+            return s;
         }
 
         /// <summary>Loads the first scene; its Init object wakes and boots the app.</summary>
@@ -63,7 +78,7 @@ namespace Host
                 case "drag":
                     Vector2 from = new Vector2(F(w[1]), F(w[2])), to = new Vector2(F(w[3]), F(w[4]));
                     Input.MouseDown(from);
-                    for (int i = 1; i <= 5; i++) Input.MouseMove(Vector2.Lerp(from, to, i / 5f));
+                    for (int i = 1; i <= 10; i++) Input.MouseMove(Vector2.Lerp(from, to, i / 10f));
                     Input.MouseUp(to);
                     break;
                 case "java":
@@ -74,9 +89,18 @@ namespace Host
                     Microphone.WavPath = w.Length > 1 ? Path.GetFullPath(w[1]) : null;
                     break;
                 case "net":
-                    Application.internetReachability = w[1] == "off"
-                        ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    Application.internetReachability = w[1] == "off" ? NetworkReachability.NotReachable
+                        : w[1] == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
                     Services.SetNetwork(w[1] != "off");
+                    break;
+                case "pause":
+                    // The app goes to the background: focus is lost, then the pause.
+                    EngineLoop.SendApplicationFocus(false);
+                    EngineLoop.SendApplicationPause(true);
+                    break;
+                case "resume":
+                    EngineLoop.SendApplicationPause(false);
+                    EngineLoop.SendApplicationFocus(true);
                     break;
                 case "wait":
                     Wait(F(w[1]));

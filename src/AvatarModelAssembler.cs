@@ -39,8 +39,17 @@ public class AvatarModelAssembler : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Replaces the skeleton with a new one of the rig. A suit that names no rig wears the rig of
+    /// the avatar in use.
+    /// </summary>
     public void initSkeleton(string rigName)
     {
+        AvatarInfo info = UASceneManager.self.GetCurAvatarInfo();
+        if (string.IsNullOrEmpty(rigName) && info != null && info.avatarRigInfo != null)
+        {
+            rigName = info.avatarRigInfo.rigName;
+        }
         if (string.IsNullOrEmpty(rigName))
         {
             LogUtils.e(TAG, "initSkeleton rigName is empty");
@@ -53,7 +62,6 @@ public class AvatarModelAssembler : MonoBehaviour
         }
         m_skeleton = null;
 
-        AvatarInfo info = UASceneManager.self.GetCurAvatarInfo();
         string abName = ResourceUtils.resName2abName(rigName);
         if (info != null && info.avatarRigInfo != null && rigName.Equals(info.avatarRigInfo.rigName) && !string.IsNullOrEmpty(info.avatarRigInfo.rigNameFile))
         {

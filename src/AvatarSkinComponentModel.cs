@@ -174,13 +174,13 @@ public class AvatarSkinComponentModel : IComponentModel<AvatarSkinComponentModel
         string tempRigName = newInfo.defaultSuitInfo != null ? newInfo.defaultSuitInfo.rigName : null;
         // The skeleton is rebuilt only when the old rig name does not contain the new one; a
         // substring match counts as the same rig.
-        if (oldInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.rigName.Contains(tempRigName))
+        if (oldInfo == null || oldInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.rigName.Contains(tempRigName))
         {
             avatarModelAssembler.initSkeleton(tempRigName);
         }
 
         string replaceSuitName = newInfo.defaultSuitInfo != null ? newInfo.defaultSuitInfo.suitName : null;
-        if (oldInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.suitName.Equals(replaceSuitName))
+        if (oldInfo == null || oldInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.suitName.Equals(replaceSuitName))
         {
             string[] suitNames = {
                 replaceSuitName
@@ -189,7 +189,7 @@ public class AvatarSkinComponentModel : IComponentModel<AvatarSkinComponentModel
         }
 
         Dictionary<string, string> newjointName2AccessoriesName = newInfo.GetAccessoriesNames();
-        Dictionary<string, GameObject> oldSwapableJointName2Accessories = oldInfo.GetAccessoriesObjs();
+        Dictionary<string, GameObject> oldSwapableJointName2Accessories = oldInfo != null ? oldInfo.GetAccessoriesObjs() : null;
 
         if (newjointName2AccessoriesName != null && newjointName2AccessoriesName.Count > 0)
         {
@@ -249,7 +249,7 @@ public class AvatarSkinComponentModel : IComponentModel<AvatarSkinComponentModel
             }
         }
 
-        if (oldInfo.defaultSuitInfo == null || newInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.suitName.Equals(newInfo.defaultSuitInfo.suitName))
+        if (oldInfo == null || oldInfo.defaultSuitInfo == null || newInfo.defaultSuitInfo == null || !oldInfo.defaultSuitInfo.suitName.Equals(newInfo.defaultSuitInfo.suitName))
         {
             InitOLipSync(mStub, newInfo.botId);
         }

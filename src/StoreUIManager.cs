@@ -283,6 +283,7 @@ public class StoreUIManager : INetWorkCallback
             LogUtils.i(TAG, "set success-=======scene: " + rsp.avataUserInfo.lastUsedSceneId + "--effect: " + rsp.avataUserInfo.lastUsedEffectId);
             //设置场景只是为了在我的中间显示出来，一开始间值均是空，需要设置一下
             UInfoUtils.UpdateAvataUserInfo(rsp.avataUserInfo, true);
+            EventDispatcher.Instance.Dispatch<AvataUserInfo, string, string>("on_set_scene_effect_success", rsp.avataUserInfo, sceneStr, texiaoStr);
         }
         else
         {

@@ -1,20 +1,30 @@
 // Stands in for the backend's account commands: 4008 GetAvataUserInfo, 4005 AvataUserLogin,
 // 5110 SetAvataUserInfo, 5108 ReportTaskAction — answered from the server's user state.
+using System.Collections.Generic;
 using jce;
 
 namespace Services
 {
     public partial class Backend
     {
+        /// <summary>The bot id of each user's latest info request: the launch screen sends the bot it knows
+        /// (-1 before it knows one), the avatar page sends 0 when it comes back to the front.</summary>
+        readonly Dictionary<string, int> infoAskedWith = new Dictionary<string, int>();
+
         [Command(JceCmd.GetAvataUserInfo)]
         GetAvataUserInfoResponse GetAvataUserInfo(GetAvataUserInfoRequest req)
         {
             UserState u = User(req.uid);
+            infoAskedWith[u.Uid] = req.botId;
             return new GetAvataUserInfoResponse { ret = 0, msg = "", avataUserInfo = UserInfo(u) };
         }
 
-        /// <summary>The first login of a user grants the welcome points (loginType 2: the app shows them);
-        /// later logins grant nothing (loginType 0). The bot logged in with becomes the last used one.</summary>
+        /// <summary>The first login of a user grants the welcome points; later logins grant nothing (loginType 0).
+        /// Made from the launch screen it is loginType 2: the app shows the points there. Made from the avatar
+        /// page (the host switched to this account while the page was open; the page asked for the user's
+        /// info with bot 0 on coming back) it is loginType 1: the app shows the new user's guide and then
+        /// the points.
+        /// </summary>
         [Command(JceCmd.AvataUserLogin)]
         AvataUserLoginResponse AvataUserLogin(AvataUserLoginRequest req)
         {
@@ -25,10 +35,11 @@ namespace Services
             {
                 u.Score += settings.FirstLoginIncome;
                 income.score = settings.FirstLoginIncome;
-                loginType = 2;
+                loginType = infoAskedWith.TryGetValue(u.Uid, out int askedWith) && askedWith == 0 ? 1 : 2;
             }
             u.Logins++;
-            if (req.botId > 0 && Catalogue.Bots.ContainsKey(req.botId)) u.LastUsedBotId = req.botId;
+            // The bot logged in with does not change the last used one: that is the server's (set by
+            // SetAvataUserInfo) and the answer tells the app which bot to show.
             return new AvataUserLoginResponse { ret = 0, msg = "", income = income, loginType = loginType, avataUserInfo = UserInfo(u) };
         }
 

@@ -260,13 +260,17 @@ namespace Services
                 return new VoicePlayItem
                 {
                     voiceTTS = new Voice { tts = intro, url = TtsUrl(intro) },
-                    voiceMusic = new Voice { tts = item.title, url = MediaUrl(intent, item), delayTime = 0 },
+                    // The track starts once the intro has been spoken (whole seconds: the app divides by 1000 as ints).
+                    voiceMusic = new Voice { tts = item.title, url = MediaUrl(intent, item), delayTime = IntroDelay(intro) },
                     voiceEffect = new Voice(),
                 };
             return Speech(intro + "。" + item.text);
         }
 
         string TtsUrl(string text) => Tts.TtsPlayer.GenerateTTSUrl(text);
+
+        /// <summary>Milliseconds from the card's start to the end of its spoken intro, rounded up to a whole second.</summary>
+        static int IntroDelay(string intro) => (int)Math.Ceiling(TtsServer.Speak(intro).Length / (double)TtsServer.SampleRate + 0.5) * 1000;
 
         static string MediaUrl(string intent, (string title, string text, int seconds) item)
         {

@@ -49,6 +49,7 @@ namespace Services
         {
             var host = new ServicesHost(settings ?? new Settings(), log);
             host.Android.Install();
+            AndroidHost.RegisterName(host.Backend.HostObject);
             (log ?? (s => Debug.Log(s)))("[host] services up: " + host.Catalogue.Bots.Count + " bot(s), files at " + host.Files.BaseUrl + ", internal dir " + host.Settings.InternalFolder);
             Current = host;
             return host;

@@ -81,6 +81,8 @@ namespace UnityEngine
             if (plainObject || type == typeof(TextAsset))
                 foreach (string ext in textExtensions)
                     if (File.Exists(basePath + ext)) return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+            if ((plainObject || type == typeof(AudioClip)) && File.Exists(basePath + ".wav"))
+                return AudioClip.FromWav(Path.GetFileName(path), File.ReadAllBytes(basePath + ".wav"));
             if (IsArt(type))
             {
                 var placeholder = (Object)Activator.CreateInstance(type, true);

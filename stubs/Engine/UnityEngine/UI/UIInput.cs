@@ -19,11 +19,13 @@ namespace UnityEngine.UI
             var data = new PointerEventData { position = at, pressPosition = at };
             GameObject press = Press(go, data);
             GameObject click = HandlerOf<IPointerClickHandler>(go);
+            bool pressed = press != null;
             if (press != null)
                 Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
             if (press != null && press == click)
                 Execute<IPointerClickHandler>(click, data, (h, d) => h.OnPointerClick(d));
-            return press != null;
+            // The click may destroy what was pressed (a tile that closes its panel): it was pressed all the same.
+            return pressed;
         }
 
         // Presses at `from`, drags in steps to `to` and releases; no click follows a drag.
