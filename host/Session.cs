@@ -93,6 +93,10 @@ namespace Host
                         : w[1] == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
                     Services.SetNetwork(w[1] != "off");
                     break;
+                case "server":
+                    // `server files off|on`: the download server refuses every request (503) or serves again.
+                    if (w.Length > 2 && w[1] == "files") Services.Files.Available = w[2] != "off";
+                    break;
                 case "pause":
                     // The app goes to the background: focus is lost, then the pause.
                     EngineLoop.SendApplicationFocus(false);

@@ -151,6 +151,7 @@ public class MediaPlayer : MonoBehaviour {
 			AndroidJNI.AttachCurrentThread();
 		}
         UniConfig.CanGoToLongIdle(false, "MediaPlayer, PlayCurrent-->" + url);
+        mCurrentMusicUrl = url;
         PelneTroBridge.GetInstance().PlayM4AAudio(url);
 		if( Loom.IsMainThread == false )
 		{

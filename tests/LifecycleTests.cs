@@ -50,9 +50,12 @@ namespace Tests
                 "java UnityUtilProxy onScreenStateChanged false\nwait 1\njava UnityUtilProxy onScreenStateChanged true\nwait 2");
 
             int paused = After(log, "initscene-->pauseStatus---->True", 0);
-            int stopped = After(log, "[ASRManager] StopAll", paused);
-            int closed = After(log, "close Database---->", stopped);
+            int closed = After(log, "close Database---->", paused);
             int resumed = After(log, "initscene-->pauseStatus---->False", closed);
+            // Recognition, the host's m4a, the mp3 and TTS are stopped while paused.
+            string pausing = log.Substring(paused, resumed - paused);
+            foreach (string stop in new[] { "[ASRManager] StopAll", "===PauseM4AAudio===", "stop local mp3 player", "===stop tts==" })
+                Assert.Contains(stop, pausing);
             int opened = After(log, "open Database---->", resumed);
             int asked = After(log, "[server] cmd 4008 GetAvataUserInfoRequest uid=10001", opened);
 

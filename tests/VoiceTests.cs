@@ -135,5 +135,30 @@ namespace Tests
             Assert.DoesNotContain("sendRequest seqId", paused.Substring(lost));
             Assert.DoesNotContain("Canvas/VoiceEffect(Clone)/Text", paused.Substring(lost));
         }
+
+        [Fact]
+        public void PlayMusicSpeaksTheIntroThenTheHostPlaysTheTrackAndNextAsksTheServerForTheNextCard()
+        {
+            string data = HostRun.NewDataFolder();
+            string wav = Wav(data, "four.wav", Words(4));
+
+            string log = HostRun.Run(data, $"wait 6\nmic {wav}\ntap Canvas/VoiceBtn\nwait 13\ntap Canvas/MusicPannel(Clone)/NextBtn\nwait 4");
+
+            int task = At(log, "onTaskStart ContinuousPlayActionTask", At(log, "isFinish--->True"));
+            int intro = At(log, "TYPE_TTS_MUSIC_MIX-tts text->好的，小星星", task);
+            // The track starts after the intro has been spoken, on the host's player, and its end
+            // (the host's onFinishM4aAudio) completes the card and the task.
+            int spoken = At(log, "mix--tts id 1 current id 1 code 2", intro);
+            string first = "/media/music/" + Uri.EscapeDataString("小星星") + ".m4a";
+            int play = At(log, "[host] m4a play ", spoken);
+            Assert.Contains(first, log.Substring(play, 200));
+            int done = At(log, "[host] m4a finished ", play);
+            At(log, "[CompositePlayer] voice complete http", done);
+            int stopped = At(log, "onTaskStop ContinuousPlayActionTask", At(log, "state is complete True", done));
+            int next = At(log, "[server] cmd 4003 UniGetNextMsgRequest", At(log, "--next song--", stopped));
+            At(log, "TYPE_TTS_MUSIC_MIX-tts text->下一个，茉莉花", next);
+            At(log, "[host] m4a play ", next);
+            Assert.Contains("/media/music/" + Uri.EscapeDataString("茉莉花") + ".m4a", log.Substring(next));
+        }
     }
 }

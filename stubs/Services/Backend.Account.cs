@@ -62,7 +62,8 @@ namespace Services
             // for the current bot the given ids are the new look (an empty effect id clears the effect).
             u.Looks.TryGetValue(u.LastUsedBotId, out var look);
             if (!switching || !string.IsNullOrEmpty(v.lastUsedSceneId)) look.scene = string.IsNullOrEmpty(v.lastUsedSceneId) ? look.scene : v.lastUsedSceneId;
-            if (!switching || !string.IsNullOrEmpty(v.lastUsedEffectId)) look.effect = v.lastUsedEffectId ?? "";
+            // The "no effect" entry (item 70000) sends the effect id "-1": the effect is cleared.
+            if (!switching || !string.IsNullOrEmpty(v.lastUsedEffectId)) look.effect = v.lastUsedEffectId == "-1" ? "" : v.lastUsedEffectId ?? "";
             u.Looks[u.LastUsedBotId] = look;
             return new SetAvataUserInfoResponse { ret = 0, msg = "", avataUserInfo = UserInfo(u) };
         }
