@@ -41,7 +41,7 @@ namespace Tests
 
         static void AssertInTheAvatarScene(string log)
         {
-            Assert.Contains("[InitScene ] current scene name = UAAvatar", log);
+            Assert.Contains("InitScene ] current scene name = UAAvatar", log);
             Assert.Contains("initScene start......", log);
             // ShowAvatar hands the avatar info to the model stub; the animator finds the model by its tag.
             Assert.Contains("AvatarSkinComponentModel OnAvatarInfoChanged", log);

@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// Each test runs the real-time program in a child process: one at a time, so that timing holds on a
+// small machine.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>Starts the program as `dotnet run --project host` does, on a new data folder, types the

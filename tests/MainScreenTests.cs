@@ -18,7 +18,7 @@ namespace Tests
         /// <summary>The value a `screen` line shows for a path, e.g. text="600".</summary>
         static string Shown(string screen, string path)
         {
-            Match m = Regex.Match(screen, "(?m)^" + Regex.Escape(path) + " (.*)$");
+            Match m = Regex.Match(screen, "(?m)^" + Regex.Escape(path) + "(?: (.*))?$");
             return m.Success ? m.Groups[1].Value : null;
         }
 
