@@ -124,7 +124,8 @@ public class BotResourceInfoCacheUtil
     }
 
     /// <summary>
-    /// The highest config version with cached packages for the bot, -1 when none.
+    /// The highest config version with cached packages for the bot, 0 when none (LoadingPanel reads 0
+    /// as never downloaded and parses the bundled configs).
     /// </summary>
     public int GetLatestAvcVersion(int botId)
     {
@@ -135,7 +136,7 @@ public class BotResourceInfoCacheUtil
             return -1;
         }
         List<ResInfo> rows = dbHandler.List<ResInfo>("botId=" + botId);
-        int version = -1;
+        int version = 0;
         if (rows != null)
         {
             foreach (ResInfo row in rows)

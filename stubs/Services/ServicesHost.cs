@@ -34,6 +34,21 @@ namespace Services
                 foreach (string f in Directory.GetFiles(lua))
                     File.Copy(f, Path.Combine(settings.InternalFolder, "lua", Path.GetFileName(f)), true);
             }
+            // The car build's StreamingAssets (data/car/<bot folder>: *.cfg and bundles) go to <streamingAssetsPath>/bin/<bot folder>:
+            // a file as it is, a sub-folder as one asset bundle file of that name (a zip of the folder).
+            string car = Path.Combine(settings.ContentFolder, "car");
+            if (Directory.Exists(car))
+                foreach (string bot in Directory.GetDirectories(car))
+                {
+                    string to = Path.Combine(Application.streamingAssetsPath, "bin", Path.GetFileName(bot));
+                    Directory.CreateDirectory(to);
+                    foreach (string f in Directory.GetFiles(bot)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)), true);
+                    foreach (string b in Directory.GetDirectories(bot))
+                    {
+                        File.Delete(Path.Combine(to, Path.GetFileName(b)));
+                        System.IO.Compression.ZipFile.CreateFromDirectory(b, Path.Combine(to, Path.GetFileName(b)));
+                    }
+                }
 
             Files = new FileServer(settings.HttpHost, settings.HttpPort, log);
             Catalogue = new Catalogue(settings.ContentFolder, settings.ServeFolder) { BaseUrl = Files.BaseUrl };

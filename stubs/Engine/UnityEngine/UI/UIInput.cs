@@ -87,6 +87,7 @@ namespace UnityEngine.UI
                     case RawImage raw: sb.Append(" rawimage=").Append(raw.texture != null ? raw.texture.name : "none"); break;
                     case Button button: sb.Append(button.interactable ? " button" : " button(disabled)"); break;
                     case Toggle toggle: sb.Append(toggle.isOn ? " toggle=on" : " toggle=off"); break;
+                    case CanvasScaler scaler: sb.Append(" match=").Append(scaler.matchWidthOrHeight.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
                     case Slider slider: sb.Append(" slider=").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
                 }
             }
