@@ -13,7 +13,7 @@ namespace Tests
         const string Gift = "UICanvas/StorePanel/GiftPage/Scroll View/Content/";
         const string Buy = "wait 0.6\ntap UICanvas/BuyPanel(Clone)/OkBtn\nwait 1.2\n";
 
-        static string[] Screens(string log) => log.Split("\nCanvas\n").Skip(1).ToArray();
+        static string[] Screens(string log) => Regex.Split(log, "\nCanvas(?: match=\\S+)?\n").Skip(1).ToArray();
 
         /// <summary>The value a `screen` line shows for a path, e.g. text="600".</summary>
         static string Shown(string screen, string path)
