@@ -14,7 +14,7 @@ namespace Services
 {
     public class AndroidSide
     {
-        public const string BridgeClass = "com.tencent.nbf.unitycore.PelnetroBridge";
+        public const string BridgeClass = "PelnetroBridge";
 
         readonly Settings settings;
         readonly Catalogue catalogue;
@@ -68,9 +68,9 @@ namespace Services
         /// <summary>Registers everything with AndroidHost.</summary>
         public void Install()
         {
-            AndroidHost.SetStaticField("com.tencent.nbf.GlobalConstants", "isBuildForCar", settings.IsBuildForCar);
-            AndroidHost.SetStaticField("com.tencent.nbf.GlobalConstants", "isShowVoiceCard", settings.IsShowVoiceCard);
-            AndroidHost.SetStaticField("com.tencent.nbf.basecore.GlobalDebug", "ENV_SWITCH_ENBLE", settings.DebugLogSwitch);
+            AndroidHost.SetStaticField("GlobalConstants", "isBuildForCar", settings.IsBuildForCar);
+            AndroidHost.SetStaticField("GlobalConstants", "isShowVoiceCard", settings.IsShowVoiceCard);
+            AndroidHost.SetStaticField("GlobalDebug", "ENV_SWITCH_ENBLE", settings.DebugLogSwitch);
 
             AndroidHost.Register(BridgeClass, "getInstance", (self, a) => Bridge);
             JavaTasks.Install();
@@ -118,17 +118,17 @@ namespace Services
             On("isPlayingAudioInAndroid", a => Player.IsPlaying);
 
             // The network singleton.
-            AndroidHost.Register("com.tencent.nbf.pluginframework.bridge.NBFNetworkForUnity", "getInstance", (self, a) => AndroidHost.Wrap(Transport, "com.tencent.nbf.pluginframework.bridge.NBFNetworkForUnity"));
-            AndroidHost.Register("com.tencent.nbf.pluginframework.bridge.NBFNetworkForUnity", "sendRequest", (self, a) =>
+            AndroidHost.Register("NBFNetworkForUnity", "getInstance", (self, a) => AndroidHost.Wrap(Transport, "NBFNetworkForUnity"));
+            AndroidHost.Register("NBFNetworkForUnity", "sendRequest", (self, a) =>
             {
                 Transport.sendRequest(Convert.ToInt32(a[0]), a[1] as byte[], Interfaces.TryGetValue("setNetWorkUnityInterface", out var p) ? p : null);
                 return null;
             });
 
-            AndroidHost.Register("com.tencent.nbf.unitycore.FixAndroidPCrash", "TryFix", (self, a) => true);
+            AndroidHost.Register("FixAndroidPCrash", "TryFix", (self, a) => true);
 
             // The host's recognition listener: C# reports results to it.
-            const string asr = "com.tencent.nbf.pluginframework.bridge.asr.ASRListenerManager";
+            const string asr = "ASRListenerManager";
             AndroidHost.Register(asr, "getInstance", (self, a) => AndroidHost.Wrap(new object(), asr));
             foreach (string m in new[] { "handleASRFailed", "handleASRSilentTimeOut", "handleASRStopRecord", "handleASRSuccessed", "handleASRTotalTimeOut", "handleTTSFinished" })
             {

@@ -63,7 +63,7 @@ namespace Services
     /// <summary>One host task. States as GetSATaskState reports them: 0 stop, 1 paused, 2 running, 3 start, 4 resume.</summary>
     public class JavaTask
     {
-        public const string ClassName = "com.tencent.nbf.pluginframework.bridge.task.SpeechActionTask";
+        public const string ClassName = "SpeechActionTask";
         const int STOP = 0, PAUSED = 1, START = 3, RESUME = 4;
 
         /// <summary>Set by SpeechActionTaskManager on every start.</summary>
