@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Xunit;
 
@@ -44,7 +45,9 @@ namespace Tests
             avatar = After(log, "[host] loadAvatarFinish()", avatar);
             // The first activation's words and clip come from the shipped speech-action data.
             int said = After(log, "GetSAMsg sAMsg.actionName = scene_welcome", avatar);
-            After(log, "GetSAMsg sAMsg.speechText = 你好呀，很高兴认识你", said);
+            // One of the activation line's words, which the rules pick at random.
+            Assert.Contains(log.Substring(said).Split('\n').First(l => l.Contains("GetSAMsg sAMsg.speechText = ")).Split(" = ")[1].Trim(),
+                new[] { "你好呀，很高兴认识你", "终于见面啦" });
             int carScreen = After(log, "\nBgCanvas match=1", avatar);
             After(log, "\nUICanvas match=1", carScreen);
             Assert.DoesNotContain("找不到该场景配置", log);
