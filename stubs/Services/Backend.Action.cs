@@ -23,27 +23,10 @@ namespace Services
         public const string MsgNoSuchList = "没有这个内容";
         public const string MsgNothingPlaying = "当前没有播放内容";
 
-        /// <summary>Whether the user's current media item plays, and where a pause left it (seconds).</summary>
-        public class Playback
-        {
-            public bool Playing;
-            public int Progress;
-        }
-
-        readonly Dictionary<string, Playback> playbacks = new Dictionary<string, Playback>();
-
-        public Playback PlaybackOf(string uid)
-        {
-            uid = uid ?? "";
-            if (!playbacks.TryGetValue(uid, out Playback p)) playbacks[uid] = p = new Playback();
-            return p;
-        }
-
         [Command(JceCmd.UniSendAction)]
         UniSendActionResponse UniSendAction(UniSendActionRequest req)
         {
             VoiceState state = Voice(settings.Uid);
-            Playback playback = PlaybackOf(settings.Uid);
             int control = req.commandInfo?.linkageCommandType ?? 0;
             AudioPlayInfo asked = null;
             if (req.commandInfo?.cmdData != null && req.commandInfo.cmdData.Count > 0)
@@ -58,37 +41,37 @@ namespace Services
                     if (asked != null && !string.IsNullOrEmpty(asked.audioListId))
                     {
                         if (!Media.TryGetValue(asked.audioListId, out var named))
-                            return ActionAnswer(control, state, playback, asked, 3, MsgNoSuchList, false);
+                            return ActionAnswer(control, state, asked, 3, MsgNoSuchList, false);
                         state.MediaIntent = asked.audioListId;
                         int at = Array.FindIndex(named, m => m.title == asked.audioId);
                         state.MediaIndex = at >= 0 ? at : 0;
                     }
                     else if (state.MediaIndex < 0) state.MediaIndex = 0;
-                    playback.Playing = true;
-                    playback.Progress = asked?.progress ?? 0;
-                    return ActionAnswer(control, state, playback, asked, 0, "", true);
+                    state.Playing = true;
+                    state.Progress = asked?.progress ?? 0;
+                    return ActionAnswer(control, state, asked, 0, "", true);
                 case MediaNext:
                 case MediaPrevious:
                     var list = Media[state.MediaIntent];
                     state.MediaIndex = ((state.MediaIndex < 0 ? 0 : state.MediaIndex) + (control == MediaNext ? 1 : list.Length - 1)) % list.Length;
-                    playback.Playing = true;
-                    playback.Progress = 0;
-                    return ActionAnswer(control, state, playback, asked, 0, "", true);
+                    state.Playing = true;
+                    state.Progress = 0;
+                    return ActionAnswer(control, state, asked, 0, "", true);
                 case MediaPause:
                 case MediaResume:
                 case MediaStop:
-                    if (state.MediaIndex < 0 || (control != MediaResume && !playback.Playing))
-                        return ActionAnswer(control, state, playback, asked, 2, MsgNothingPlaying, false);
-                    playback.Playing = control == MediaResume;
-                    if (control == MediaPause) playback.Progress = asked?.progress ?? playback.Progress;
-                    if (control == MediaStop) playback.Progress = 0;
-                    return ActionAnswer(control, state, playback, asked, 0, "", false);
+                    if (state.MediaIndex < 0 || (control != MediaResume && !state.Playing))
+                        return ActionAnswer(control, state, asked, 2, MsgNothingPlaying, false);
+                    state.Playing = control == MediaResume;
+                    if (control == MediaPause) state.Progress = asked?.progress ?? state.Progress;
+                    if (control == MediaStop) state.Progress = 0;
+                    return ActionAnswer(control, state, asked, 0, "", false);
                 default:
-                    return ActionAnswer(control, state, playback, asked, 1, MsgNoSuchControl, false);
+                    return ActionAnswer(control, state, asked, 1, MsgNoSuchControl, false);
             }
         }
 
-        UniSendActionResponse ActionAnswer(int control, VoiceState state, Playback playback, AudioPlayInfo asked, int ret, string msg, bool withCard)
+        UniSendActionResponse ActionAnswer(int control, VoiceState state, AudioPlayInfo asked, int ret, string msg, bool withCard)
         {
             var list = Media[state.MediaIntent];
             var item = state.MediaIndex >= 0 ? list[state.MediaIndex] : default;
@@ -104,7 +87,7 @@ namespace Services
                     audioId = item.title ?? "",
                     playMode = asked?.playMode ?? 0,
                     volumeValue = asked?.volumeValue ?? 0,
-                    progress = playback.Progress,
+                    progress = state.Progress,
                 },
             };
             var task = new ActionTaskEx

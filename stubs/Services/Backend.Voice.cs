@@ -44,6 +44,9 @@ namespace Services
         {
             public string MediaIntent = "music";
             public int MediaIndex = -1;
+            // Whether the current media item plays, and where a pause left it (seconds): the 4004 controls.
+            public bool Playing;
+            public int Progress;
             public readonly Dictionary<string, SortedDictionary<long, short[]>> Utterances = new Dictionary<string, SortedDictionary<long, short[]>>();
             public readonly List<string> Heard = new List<string>();
         }

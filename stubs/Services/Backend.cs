@@ -50,8 +50,6 @@ namespace Services
             }
         }
 
-        public IEnumerable<int> CommandIds => commands.Keys;
-
         void Log(string s) => log("[server] " + s);
 
         /// <summary>Answers one encoded request envelope with an encoded response envelope.</summary>

@@ -131,7 +131,6 @@ namespace UnityEngine
 
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
         public static void SendApplicationFocus(bool focused) => Broadcast("OnApplicationFocus", focused);
-        internal static void SendApplicationQuit() => Broadcast("OnApplicationQuit", null);
         static void Broadcast(string message, object arg)
         {
             foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.isActiveAndEnabled) Messages.Send(mb, message, arg, true);

@@ -17,17 +17,11 @@ namespace UnityEngine
         static string Sub(string name) { string p = Path.Combine(DataFolder, name); Directory.CreateDirectory(p); return p; }
         public static string persistentDataPath => Sub("persistent");
         public static string streamingAssetsPath => Sub("streaming");
-        public static string temporaryCachePath => Sub("cache");
         public static string dataPath => Sub("data");
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
-        public static void Quit()
-        {
-            EngineLoop.SendApplicationQuit();
-            EngineLoop.StopRequested = true;
-        }
     }
 
     public static class Screen
@@ -81,9 +75,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
         public float deltaTime { get; set; }

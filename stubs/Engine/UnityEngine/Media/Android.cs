@@ -76,7 +76,6 @@ namespace UnityEngine
             javaObject == null ? null : javaObject as AndroidJavaObject ?? new AndroidJavaObject(javaObject, className ?? javaObject.GetType().Name, true);
         /// <summary>The C# object held by a Java object (null for a class).</summary>
         public static object Unwrap(AndroidJavaObject o) => o?.instance;
-        public static string ClassOf(AndroidJavaObject o) => o?.className;
 
         static readonly List<Func<string, AndroidJavaObject>> names = new List<Func<string, AndroidJavaObject>>();
         /// <summary>Lets a typed word stand for a Java object where a proxy method takes one (e.g. a host

@@ -62,8 +62,6 @@ namespace UnityEngine
         internal bool looping;
 
         public bool IsName(string name) => name == stateName || name == "Base Layer." + stateName;
-        public int shortNameHash => Animator.StringToHash(stateName ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + stateName);
         public float length => stateLength;
         public float normalizedTime => stateLength > 0 ? stateTime / stateLength : 0f;
         public float speed => stateSpeed;
@@ -104,8 +102,6 @@ namespace UnityEngine
         public List<AnimatorStateTransition> transitions = new List<AnimatorStateTransition>();
         public List<string> behaviourTypes = new List<string>();
 
-        public AnimationClip[] animationClips =>
-            states.Select(s => ClipFor(s.name)).Where(c => c != null).Distinct().ToArray();
 
         internal virtual RuntimeAnimatorController Root => this;
         internal virtual AnimationClip ClipFor(string state) => states.FirstOrDefault(s => s.name == state)?.motion;
@@ -241,7 +237,6 @@ namespace UnityEngine
             float len = controller?.ClipFor(stateName)?.length ?? 0f;
             pendingTime = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime * len;
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, 0f);
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTime = 0f)
         {
             pending = stateName;

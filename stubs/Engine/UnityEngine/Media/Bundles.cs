@@ -232,16 +232,6 @@ namespace UnityEngine
                             return (entry, System.Text.Encoding.UTF8.GetString(b.entries[entry]));
             return null;
         }
-
-        /// <summary>An asset of a loaded bundle by name or entry path (for references inside bundled views), or null.</summary>
-        public static Object FindInLoadedBundles(string name, Type type)
-        {
-            AssetBundle[] all;
-            lock (loaded) all = loaded.ToArray();
-            foreach (AssetBundle b in all)
-                if (b.entries.Keys.Any(k => !IsScene(k) && Matches(k, name))) return b.LoadAsset(name, type);
-            return null;
-        }
     }
 
     /// <summary>Turns one file of a bundle into an asset, by extension and by the type asked for.</summary>
@@ -315,7 +305,6 @@ namespace UnityEngine.SceneManagement
         public string path => Data?.path;
         public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded == true;
-        public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => SceneManager.RootsOf(handle);
 
         public bool Equals(Scene other) => handle == other.handle;

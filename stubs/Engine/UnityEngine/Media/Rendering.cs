@@ -96,7 +96,6 @@ namespace UnityEngine
         readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 
         public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
-        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out float w) ? w : 0f;
     }
 
     public struct CombineInstance
@@ -314,8 +313,6 @@ namespace UnityEngine
         {
             if (clearColor) GL.clearColor = backgroundColor;
         }
-        public static void Clear(bool clearDepth, bool clearColor, Vector4 backgroundColor) =>
-            Clear(clearDepth, clearColor, new Color(backgroundColor.x, backgroundColor.y, backgroundColor.z, backgroundColor.w));
     }
 
     public static class QualitySettings
@@ -392,7 +389,6 @@ namespace UnityEngine.Playables
         public double duration => playableAsset?.duration ?? 0;
 
         public void SetGenericBinding(Object key, Object value) { if (key != null) genericBindings[key] = value; }
-        public Object GetGenericBinding(Object key) => key != null && genericBindings.TryGetValue(key, out Object v) ? v : null;
         public void Play() { time = initialTime; state = PlayState.Playing; }
     }
 }

@@ -164,7 +164,6 @@ namespace UnityEngine
             return clip;
         }
 
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
         public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
         public void Dispose() => cancel.Cancel();
@@ -225,7 +224,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly ConcurrentQueue<Action> arrived = new ConcurrentQueue<Action>();

@@ -28,38 +28,6 @@ namespace UnityEngine.UI
             return pressed;
         }
 
-        // Presses at `from`, drags in steps to `to` and releases; no click follows a drag.
-        public static bool Drag(GameObject go, Vector2 from, Vector2 to)
-        {
-            if (go == null || !go.activeInHierarchy)
-                return false;
-            var data = new PointerEventData { position = from, pressPosition = from };
-            GameObject press = Press(go, data);
-            GameObject drag = HandlerOf<IDragHandler>(go);
-            if (drag != null)
-            {
-                if (press != null && press != drag)
-                {
-                    Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
-                    press = null;
-                }
-                Execute<IBeginDragHandler>(drag, data, (h, d) => h.OnBeginDrag(d));
-                const int steps = 5;
-                for (int i = 1; i <= steps; i++)
-                {
-                    Vector2 p = Vector2.Lerp(from, to, i / (float)steps);
-                    data.delta = p - data.position;
-                    data.position = p;
-                    Execute<IDragHandler>(drag, data, (h, d) => h.OnDrag(d));
-                }
-            }
-            if (press != null)
-                Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
-            if (drag != null)
-                Execute<IEndDragHandler>(drag, data, (h, d) => h.OnEndDrag(d));
-            return press != null || drag != null;
-        }
-
         // One line per active object under each root canvas: its path, then what its enabled
         // components show (text, image, raw image, button, toggle, slider).
         public static List<string> ScreenLines()
