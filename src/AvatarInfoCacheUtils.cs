@@ -267,6 +267,7 @@ public class AvatarInfoCacheUtils
         {
             LogUtils.d(TAG, string.Empty + e.Message);
         }
+        ClearAvatarInfo();
         LogUtils.d(TAG, "===============SaveAvatarInfo========end==============");
     }
 
@@ -287,9 +288,8 @@ public class AvatarInfoCacheUtils
     /// <returns>The avatar info.</returns>
     public AvatarInfo GetAvatarInfo(int botId, string uId, int avcVersion)
     {
-        // Once built, the cached object is returned for any botId, uId or version passed, until
-        // ClearAvatarInfo.
-        if (avatarInfo != null)
+        // The cached object is returned only for the same botId, uId and version; a save clears it.
+        if (avatarInfo != null && avatarInfo.botId == botId && avatarInfo.uId == uId && avatarInfo.avcVersion == avcVersion)
         {
             LogUtils.w(TAG, "already exec GetAvatarInfo op, return cache avatarInfo!");
             return avatarInfo;
