@@ -43,14 +43,16 @@ namespace Tests
         [Fact]
         public void NullFieldsAreSkippedAndMissingOptionalTagsKeepTheirValue()
         {
-            byte[] data = JceUtils.Encode(new BotAvaConf { botAvaCfgVersion = 2 });
-
-            BotAvaConf back = JceUtils.Decode<BotAvaConf>(data, 0);
+            BotAvaConf back = JceUtils.Decode<BotAvaConf>(JceUtils.Encode(new BotAvaConf { botAvaCfgVersion = 2 }), 0);
+            // Only tag 0 on the wire: priorityMax (tag 3) keeps the value the struct starts with.
+            var os = new JceOutputStream();
+            os.Write(2, 0);
+            BotAvaConf partial = JceUtils.Decode<BotAvaConf>(os.ToByteArray(), 0);
 
             Assert.Null(back.items);
             Assert.Null(back.condWeights);
-            Assert.Equal(5, back.priorityMax);
-            Assert.Equal(2, back.botAvaCfgVersion);
+            Assert.Equal(5, partial.priorityMax);
+            Assert.Equal(2, partial.botAvaCfgVersion);
         }
 
         [Fact]

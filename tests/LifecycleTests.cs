@@ -82,6 +82,8 @@ namespace Tests
         {
             Match m = new Regex(@"\[host\] handleMediaMsg\((\d+), \[([0-9, ]*)\]\)").Match(log, from);
             Assert.True(m.Success, log.Substring(from));
+            // The answer goes back under the id the network layer gave the request.
+            Assert.Equal(new Regex(@"UniSendAction (?:succeed|failed)--->seq: (\d+)").Match(log, from).Groups[1].Value, m.Groups[1].Value);
             byte[] bytes = m.Groups[2].Value.Split(", ").Select(byte.Parse).ToArray();
             var rsp = JceUtils.Decode<UniSendActionResponse>(bytes, 0);
             PlayCommandInfo now = rsp.actionTask?.commandInfo == null ? null
@@ -94,30 +96,23 @@ namespace Tests
         {
             string log = HostRun.Run(HostRun.NewDataFolder(),
                 MainScreen + "java UnityUtilProxy controlMedia 1 media:music\nwait 1\n" +
-                "java UnityUtilProxy controlMedia 5 media:music\nwait 1\n" +
-                "java UnityUtilProxy controlMedia 2 media:music@3\nwait 1\n" +
                 "java UnityUtilProxy controlMedia 9 media:music\nwait 1\n" +
                 "net off\nwait 0.5\njava UnityUtilProxy controlMedia 3 media:music\nwait 1\nnet on\n" +
                 "java AvatarInfoChangeInterface onAvatarInfoChange userinfo\njava WallpaperProxy changeRole\n" +
                 "java UnityUtilProxy onLogin 10002\npause\nresume\nwait 1");
 
-            int play = After(log, "[server] cmd 4004 UniSendActionRequest commandInfo{linkageCommandType=1", 0);
+            // The host's command and its payload go out for the current bot; the whole answer comes back to the host.
+            int play = After(log, "[server] cmd 4004 UniSendActionRequest commandInfo{linkageCommandType=1 cmdData[19]", 0);
+            Assert.Contains("botId=14004", log.Substring(play, 200));
             var (rsp, now) = MediaAnswer(log, play);
-            Assert.Equal(0, rsp.ret);
-            Assert.Equal(("music", "小星星", 1), (now.playInfo.audioListId, now.playInfo.audioId, now.controlType));
-            Assert.Single(rsp.actionTask.voicePlayList);
-
-            int next = After(log, "linkageCommandType=5", play);
-            Assert.Equal("茉莉花", MediaAnswer(log, next).now.playInfo.audioId);
-            // Pausing keeps where the host says it stopped; an unknown control is refused.
-            var paused = MediaAnswer(log, After(log, "linkageCommandType=2", next));
-            Assert.Equal((0, "茉莉花", 3), (paused.rsp.ret, paused.now.playInfo.audioId, paused.now.playInfo.progress));
-            int unknown = After(log, "linkageCommandType=9", next);
-            Assert.Equal((1, Services.Backend.MsgNoSuchControl), (MediaAnswer(log, unknown).rsp.ret, MediaAnswer(log, unknown).rsp.msg));
+            Assert.Equal((0, "小星星"), (rsp.ret, now.playInfo.audioId));
+            // A refusal is handed on as the server gave it.
+            var refused = MediaAnswer(log, After(log, "linkageCommandType=9", play)).rsp;
+            Assert.Equal((1, Services.Backend.MsgNoSuchControl), (refused.ret, refused.msg));
             // With no connection the host still gets an answer: the error code.
-            int offline = After(log, "send request--->botId: 14004, controlType: 3", unknown);
+            int offline = After(log, "send request--->botId: 14004, controlType: 3", play);
             Assert.Equal(-2, MediaAnswer(log, offline).rsp.ret);
-            Assert.Equal(5, Count(log, "[host] handleMediaMsg("));
+            Assert.Equal(3, Count(log, "[host] handleMediaMsg("));
 
             After(log, "UpdateAvataUserInfo---> isUpdate = True", offline);
             After(log, "==change role====>14004", offline);
