@@ -1,16 +1,19 @@
 // Stands in for the Android host's media player that plays the decrypted m4a tracks
 // (playAudioInAndroid / stop / pause / resume / isPlayingAudioInAndroid). It keeps the playing state
 // in game time and, when a track has played its length, tells C# through the registered
-// AndroidMediaPlayerInterface.onFinishM4aAudio. The length is read from a WAV file's header; other
-// files (or urls) play for the default length of the settings.
+// AndroidMediaPlayerInterface.onFinishM4aAudio. An http url is fetched first (as the player prepares
+// it); the length is read from the WAV header of what is served or of a local file; a file that is no
+// WAV plays for the default length of the settings, a url that cannot be fetched ends at once.
 using System;
 using System.IO;
+using System.Net.Http;
 using UnityEngine;
 
 namespace Services
 {
     public class M4aPlayer
     {
+        static readonly HttpClient http = new HttpClient();
         readonly Settings settings;
         readonly Action<string> say;
         AndroidJavaProxy listener;
@@ -75,10 +78,15 @@ namespace Services
 
         float LengthOf(string url)
         {
+            Stream data = null;
+            if (url != null && url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+                try { data = new MemoryStream(http.GetByteArrayAsync(url).GetAwaiter().GetResult()); }
+                catch (Exception e) { say("m4a cannot fetch " + url + ": " + e.Message); return 0f; }
             try
             {
-                if (!string.IsNullOrEmpty(url) && File.Exists(url))
-                    using (var r = new BinaryReader(File.OpenRead(url)))
+                if (data == null && !string.IsNullOrEmpty(url) && File.Exists(url)) data = File.OpenRead(url);
+                if (data != null)
+                    using (var r = new BinaryReader(data))
                     {
                         if (new string(r.ReadChars(4)) == "RIFF")
                         {
