@@ -1,8 +1,9 @@
 // Stands in for the Android host app's Java side as the Unity C# code calls it: the GlobalConstants /
 // GlobalDebug static fields, the PelnetroBridge singleton and every method C# calls on it, the network
-// singleton NBFNetworkForUnity, FixAndroidPCrash, ASRListenerManager, java.lang.reflect.Array and
-// java.util.ArrayList. Everything is registered with UnityEngine.AndroidHost. Calls that would show
-// something or leave the app (toasts, reports, jumps) are printed to the log as "[host] ...".
+// singleton NBFNetworkForUnity, FixAndroidPCrash, ASRListenerManager, the TTS state listener it hands the
+// TtsPlayer proxy, java.lang.reflect.Array and java.util.ArrayList. Everything is registered with
+// UnityEngine.AndroidHost. Calls that would show something or leave the app (toasts, reports, jumps) are
+// printed to the log as "[host] ...".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,9 +77,20 @@ namespace Services
             JavaTasks.Install();
 
             // Proxies C# hands over; UnityUtilInterface also learns who is logged in.
-            foreach (string m in new[] { "setASRUnityInterface", "setTtsPlayer", "setModelAnimator", "setNetWorkUnityInterface",
+            foreach (string m in new[] { "setASRUnityInterface", "setModelAnimator", "setNetWorkUnityInterface",
                 "setTaskManagerUnityInterface", "setAvatarInfoChangeInterface", "setAndroidMediaPlayerInterface", "setWallPaperUnityInterface" })
                 Keep(m);
+            // The TTS player proxy gets the host's listener at once, which prints the states it is told.
+            const string ttsListener = "TtsStateListener";
+            AndroidHost.Register(ttsListener, "onTtsStateChange", (self, a) => { Say(ttsListener + ".onTtsStateChange(" + Args(a) + ")"); return null; });
+            On("setTtsPlayer", a =>
+            {
+                var p = a[0] as AndroidJavaProxy;
+                Interfaces["setTtsPlayer"] = p;
+                Say("setTtsPlayer(" + p?.GetType().Name + ") -> setListener(" + ttsListener + ")");
+                p?.Invoke("setListener", new object[] { AndroidHost.Wrap(new object(), ttsListener) });
+                return null;
+            });
             On("setUnityUtilInterface", a =>
             {
                 var p = a[0] as AndroidJavaProxy;
