@@ -160,7 +160,7 @@ namespace Tests
                 + "java UnityUtilProxy onLogin 20001\npause\nwait 0.3\nresume\nwait 2\nscreen\n"
                 + "tap UICanvas/GuidePanel/PanelFirst\ntap UICanvas/GuidePanel/PanelSecond\ntap UICanvas/GuidePanel/PanelThird\n"
                 + "tap UICanvas/GuidePanel/PanelFour\nwait 0.4\nscreen\ntap UICanvas/HistoryFirstTimeScorePanel(Clone)/ConfirmBtn\nwait 0.3\n"
-                + "tap UICanvas/ScoreArea/AddScoreBtn\nwait 0.3\nscreen\nkey back\nwait 0.3\n"
+                + "tap UICanvas/ScoreArea/AddScoreBtn\nwait 1.3\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/IntimacyArea\nwait 0.3\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/ShopBtn\nwait 0.8\ntap " + Gift + "40102\nwait 0.6\nkey back\nwait 0.3\nscreen\nkey back\nwait 0.3\nscreen");
 
@@ -171,7 +171,11 @@ namespace Tests
             Assert.NotNull(Shown(s[0], "UICanvas/GuidePanel/PanelFirst"));
             Assert.Null(Shown(s[1], "UICanvas/GuidePanel"));
             Assert.Equal("text=\"100\"", Shown(s[1], "UICanvas/HistoryFirstTimeScorePanel(Clone)/Content"));
-            Assert.NotNull(Shown(s[2], "UICanvas/GetScorePanel(Clone)"));
+            // The score popup's intro clip hides its content and button at its start and shows them at its end.
+            Assert.Matches("OnPlayStart===[\\s\\S]*OnPlayEnd===", log);
+            Assert.Matches("^text=\"获得 .+ 积分\"$", Shown(s[2], "UICanvas/GetScorePanel(Clone)/Content"));
+            Assert.NotNull(Shown(s[2], "UICanvas/GetScorePanel(Clone)/ConfirmBtn"));
+            Assert.Null(Shown(s[2], "UICanvas/GetScorePanel(Clone)/OkBtn"));
             Assert.Null(Shown(s[3], "UICanvas/GetScorePanel(Clone)"));
             Assert.NotNull(Shown(s[3], "UICanvas/GetIntimacyPanel(Clone)"));
             // Back closes the buy popup over the shop, then the shop.

@@ -67,10 +67,17 @@ namespace Tests
             At(log, "TYPE_TTS_ONLY-tts text->今天" + info.Groups[1].Value + "，" + info.Groups[3].Value + "到" + info.Groups[2].Value + "度", final);
             int played = At(log, "[TtsPlayer] tts 1 plays", task);
             Assert.Matches(@"\[http\] GET /ttscommon\?\S+ -> 200 \d+ bytes", log.Substring(task, played - task));
+            // The host's listener, set when the TTS proxy was registered, is told the speech's states.
+            At(log, "[host] TtsStateListener.onTtsStateChange(1, 3)", At(log, "[host] TtsStateListener.onTtsStateChange(1, 1)", task));
             int finished = At(log, "HandleTTSFinished isSuccessed True", played);
             int stopped = At(log, "onTaskStop WeatherActionTask", finished);
             At(log, "m_canGoToLongIdle--->idle animation", stopped);
-            At(log, "[xyz---unity---VoiceEffect-->] FadeOut", final);
+            // The effect's fade-out clip ends in the event that hides it and gives the scene back its
+            // buttons and touch.
+            int hidden = At(log, "hide all-----", At(log, "[xyz---unity---VoiceEffect-->] FadeOut", final));
+            string screen = log.Substring(At(log, "\nCanvas", hidden));
+            Assert.DoesNotContain("Canvas/VoiceEffect(Clone)", screen);
+            Assert.Contains("UICanvas/ShopBtn", screen);
         }
 
         [Fact]
@@ -142,7 +149,7 @@ namespace Tests
             string data = HostRun.NewDataFolder();
             string wav = Wav(data, "four.wav", Words(4));
 
-            string log = HostRun.Run(data, $"wait 6\nmic {wav}\ntap Canvas/VoiceBtn\nwait 13\ntap Canvas/MusicPannel(Clone)/NextBtn\nwait 4");
+            string log = HostRun.Run(data, $"wait 6\nmic {wav}\ntap Canvas/VoiceBtn\nwait 14\ntap Canvas/MusicPannel(Clone)/NextBtn\nwait 4");
 
             int task = At(log, "onTaskStart ContinuousPlayActionTask", At(log, "isFinish--->True"));
             int intro = At(log, "TYPE_TTS_MUSIC_MIX-tts text->好的，小星星", task);
@@ -150,8 +157,9 @@ namespace Tests
             // (the host's onFinishM4aAudio) completes the card and the task.
             int spoken = At(log, "mix--tts id 1 current id 1 code 2", intro);
             string first = "/media/music/" + Uri.EscapeDataString("小星星") + ".m4a";
-            int play = At(log, "[host] m4a play ", spoken);
-            Assert.Contains(first, log.Substring(play, 200));
+            // The host's player fetches the track and plays it for the length served.
+            int play = At(log, "[host] m4a play ", At(log, "[http] GET " + first + "?seconds=6 -> 200", spoken));
+            Assert.Contains(first + "?seconds=6 (6.0 s)", log.Substring(play, 200));
             int done = At(log, "[host] m4a finished ", play);
             At(log, "[CompositePlayer] voice complete http", done);
             int stopped = At(log, "onTaskStop ContinuousPlayActionTask", At(log, "state is complete True", done));
