@@ -28,14 +28,17 @@ namespace UnityEngine.UI
             return pressed;
         }
 
-        // One line per active object under each root canvas: its path, then what its enabled
-        // components show (text, image, raw image, button, toggle, slider).
+        // One line per active object under each root canvas, then under the main camera (the backdrop
+        // behind the canvases): its path, then what its enabled components show (text, image, raw image,
+        // button, toggle, slider; skybox, sprite, Spine animation).
         public static List<string> ScreenLines()
         {
             var lines = new List<string>();
             foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
                 if (canvas.rootCanvas == canvas)
                     Describe(canvas.transform, lines);
+            if (Camera.main != null)
+                Describe(Camera.main.transform, lines);
             return lines;
         }
 
@@ -46,7 +49,7 @@ namespace UnityEngine.UI
             var sb = new StringBuilder(PathOf(t));
             foreach (Component c in t.GetComponents<Component>())
             {
-                if (c is Behaviour b && !b.enabled)
+                if (c is Behaviour b && !b.enabled || c is Renderer r && !r.enabled)
                     continue;
                 switch (c)
                 {
@@ -57,6 +60,9 @@ namespace UnityEngine.UI
                     case Toggle toggle: sb.Append(toggle.isOn ? " toggle=on" : " toggle=off"); break;
                     case CanvasScaler scaler: sb.Append(" match=").Append(scaler.matchWidthOrHeight.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
                     case Slider slider: sb.Append(" slider=").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case Skybox: sb.Append(" skybox"); break;
+                    case SpriteRenderer sprite: sb.Append(" sprite=").Append(sprite.sprite != null ? sprite.sprite.name : "none"); break;
+                    case Spine.Unity.SkeletonAnimation spine: sb.Append(" spine=").Append(spine.AnimationName ?? "none"); break;
                 }
             }
             lines.Add(sb.ToString());
