@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The car build (the host's GlobalConstants.isBuildForCar): bot 20004, canvases matched by height,
-    /// the offline start from the configs shipped in StreamingAssets (plan C), the car scene with
-    /// InitSceneForCar, and the host swapping the avatar.</summary>
+    /// the start from the configs shipped in StreamingAssets (plan C) offline and online, the car scene with
+    /// InitSceneForCar, the host swapping the avatar and back, and the voice cards with their backdrops.</summary>
     public class CarTests
     {
         static int After(string log, string s, int from)
@@ -22,7 +22,8 @@ namespace Tests
             string data = HostRun.NewDataFolder();
             File.WriteAllText(Path.Combine(data, "host.settings"), "IsBuildForCar=true\n");
             string log = HostRun.Run(data,
-                "net off\nwait 1\nscreen\nwait 5\nscreen\njava UnityUtilProxy changeRobot 14002\nwait 2");
+                "net off\nwait 1\nscreen\nwait 5\nscreen\njava UnityUtilProxy changeRobot 14002\nwait 2\njava UnityUtilProxy changeRobot 20004\nwait 2\n"
+                + "net on\njava ASRManagerProxy startRecognize 今天天气怎么样\nwait 2\nscreen\nwait 10\nscreen");
 
             int car = After(log, "UniConfig.IsCar:True", 0);
             // The loading screen's canvases scale by height.
@@ -56,8 +57,44 @@ namespace Tests
             int swap = After(log, "OnRecevieAvatarOutSide botId = 14002", carScreen);
             int cfg = After(log, "suitName: lvbu_car, suitNameFile: lvbu_car, isDefault: 1", swap);
             int swapped = After(log, "newStubChild.name-->lvbu_car(Clone)", cfg);
-            After(log, "[host] loadAvatarFinish()", swapped);
-            Assert.True(log.IndexOf("daji_car(Clone)", swap, System.StringComparison.Ordinal) < 0, log.Substring(swap));
+            swapped = After(log, "[host] loadAvatarFinish()", swapped);
+            int back = After(log, "OnRecevieAvatarOutSide botId = 20004", swapped);
+            Assert.True(log.IndexOf("daji_car(Clone)", swap, back - swap, System.StringComparison.Ordinal) < 0, log.Substring(swap));
+
+            // Back to 20004: its content at the path the swap builds (bin/20004_1).
+            back = After(log, "load path-->", back);
+            Assert.Contains("streaming/bin/20004_1/daji_car", log.Substring(back, 200));
+            back = After(log, "newStubChild.name-->daji_car(Clone)", back);
+            back = After(log, "[host] loadAvatarFinish()", back);
+
+            // A weather card plays on the car's voice-card panel, its backdrop shows behind it and goes 3 s after.
+            int card = After(log, "SpeechActionTask Start task--->WEATHER", back);
+            After(log, "[PlayPannel] ---play---", card);
+            int shown = After(log, "\nMainCamera/BgEffect spine=", After(log, "\nUICanvas/MusicPannel", card));
+            int gone = After(log, "\nUICanvas match=1", After(log, "SpeechActionTask Stop task--->WEATHER", shown));
+            Assert.DoesNotContain("MainCamera/BgEffect", log.Substring(gone));
+            Assert.DoesNotContain("Start e:", log);
+            Assert.DoesNotContain("is not exist......", log);
+        }
+
+        [Fact]
+        public void OnlineCarStartFallsBackToTheShippedContentAndANewsCardShowsItsBackdrop()
+        {
+            string data = HostRun.NewDataFolder();
+            File.WriteAllText(Path.Combine(data, "host.settings"), "IsBuildForCar=true\n");
+            string log = HostRun.Run(data, "wait 8\njava ASRManagerProxy startRecognize 播放新闻\nwait 2\nscreen\n"
+                + "java ASRManagerProxy startRecognize 暂停\nwait 1\nscreen");
+
+            // The backend has no resources for the car bot: plan B, then plan C from StreamingAssets, and the avatar shows.
+            int planC = After(log, "UniAvataResourceResponse返回不成功！！！1", 0);
+            planC = After(log, "exec PlanC()", After(log, "exec PlanB()", planC));
+            int avatar = After(log, "[host] loadAvatarFinish()", After(log, "newStubChild.name-->daji_car(Clone)", planC));
+
+            // News plays on and on with its backdrop; a pause hides it.
+            int shown = After(log, "\nMainCamera/ActionEffect spine=xinwenlianbo", After(log, "Start task--->PLAY_CONTENT", avatar));
+            int paused = After(log, "\nUICanvas match=1", After(log, "Pause task--->PLAY_CONTENT", shown));
+            Assert.DoesNotContain("MainCamera/ActionEffect", log.Substring(paused));
+            Assert.DoesNotContain("is not exist......", log);
         }
     }
 }
