@@ -26,10 +26,6 @@ namespace Services
         public M4aPlayer Player { get; }
         /// <summary>The proxies C# registered through the set*Interface / set* calls, by method name.</summary>
         public Dictionary<string, AndroidJavaProxy> Interfaces { get; } = new Dictionary<string, AndroidJavaProxy>();
-        /// <summary>Every "[host] ..." line, in order (for checks).</summary>
-        public List<string> Events { get; } = new List<string>();
-        /// <summary>Robot cards JSON (getRobotCardsInfo); computed from the catalogue when null.</summary>
-        public string RobotCardsJson;
         /// <summary>Answers of getRobotInfo(key) ("robotRolesInfo", "robotAbilityInfo"); computed when missing.</summary>
         public Dictionary<string, string> RobotInfo { get; } = new Dictionary<string, string>();
 
@@ -50,7 +46,6 @@ namespace Services
 
         void Say(string line)
         {
-            lock (Events) Events.Add(line);
             log("[host] " + line);
         }
 
@@ -101,7 +96,7 @@ namespace Services
             On("isMediaSilentMode", a => settings.IsMediaSilentMode);
             On("getBindingBotList", a => new JavaList(settings.BoundBots.Select(b => (object)new JavaInteger(b))));
             On("getHistoryBindingBotList", a => new JavaList(settings.HistoryBots.Select(b => (object)new JavaInteger(b))));
-            On("getRobotCardsInfo", a => RobotCardsJson ?? CardsJson());
+            On("getRobotCardsInfo", a => CardsJson());
             On("getRobotInfo", a => RobotInfo.TryGetValue(a[0] as string ?? "", out string s) ? s : DefaultRobotInfo(a[0] as string));
             On("getLbsData", a => new JavaBytes(JceUtils.Encode(new LbsData
             {

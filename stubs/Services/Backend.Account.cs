@@ -71,7 +71,6 @@ namespace Services
         [Command(JceCmd.ReportTaskAction)]
         ReportTaskActionResponse ReportTaskAction(ReportTaskActionRequest req)
         {
-            User(settings.Uid).ReportedTasks.Add(req.type);
             return new ReportTaskActionResponse { ret = 0, msg = "" };
         }
     }

@@ -48,7 +48,6 @@ namespace Services
             public bool Playing;
             public int Progress;
             public readonly Dictionary<string, SortedDictionary<long, short[]>> Utterances = new Dictionary<string, SortedDictionary<long, short[]>>();
-            public readonly List<string> Heard = new List<string>();
         }
 
         readonly Dictionary<string, VoiceState> voiceStates = new Dictionary<string, VoiceState>();
@@ -192,7 +191,6 @@ namespace Services
         {
             string intent = IntentOf(text);
             if (intent == "next") intent = state.MediaIntent;
-            lock (state.Heard) state.Heard.Add(text);
             var rsp = new UniSendMsgResponse
             {
                 ret = 0, msg = "", isFinalRes = 1, asrText = text, botId = req.botId, scene = req.scene,

@@ -17,7 +17,6 @@ namespace Services
     public sealed class CommandAttribute : Attribute
     {
         public readonly int CmdId;
-        public CommandAttribute(int cmdId) { CmdId = cmdId; }
         public CommandAttribute(JceCmd cmd) { CmdId = (int)cmd; }
     }
 
@@ -178,7 +177,5 @@ namespace Services
         public int Logins;
         public int FudaiGotInWeek;
         public int FudaiTotalWeek;
-        /// <summary>Task actions reported (ReportTaskAction types, in order).</summary>
-        public List<int> ReportedTasks = new List<int>();
     }
 }

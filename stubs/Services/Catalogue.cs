@@ -43,7 +43,6 @@ namespace Services
             public string Name;
             public long Score;
             public long Intimacy;
-            public string Type;
             public List<int> BotIds = new List<int>();
             /// <summary>The prop as one JSON object with its id under "probId" (BotAvaConf.propsJsonStr).</summary>
             public string Json;
@@ -157,7 +156,6 @@ namespace Services
                 prop.Name = o.TryGetProperty("name", out JsonElement v) ? v.ToString() : "";
                 prop.Score = o.TryGetProperty("score", out v) ? long.Parse(v.ToString()) : 0;
                 prop.Intimacy = o.TryGetProperty("intimacy", out v) ? long.Parse(v.ToString()) : 0;
-                prop.Type = o.TryGetProperty("type", out v) ? v.ToString() : "";
                 string bots = o.TryGetProperty("adaptBotIds", out v) ? v.ToString() : "";
                 prop.BotIds = bots.Split(new[] { ',', '|' }, StringSplitOptions.RemoveEmptyEntries).Select(s => int.Parse(s.Trim())).ToList();
                 if (prop.BotIds.Count == 0) prop.BotIds.Add(botId);

@@ -36,8 +36,6 @@ namespace Services
         public string BaseUrl => "http://" + Host + ":" + Port;
         /// <summary>While false every request is refused with 503 (the "server stops" case).</summary>
         public volatile bool Available = true;
-        /// <summary>Number of requests served (for checks).</summary>
-        public int Requests;
 
         public FileServer(string host, int port, Action<string> log = null)
         {
@@ -94,7 +92,6 @@ namespace Services
                         int c = lines[i].IndexOf(':');
                         if (c > 0) headers[lines[i].Substring(0, c).Trim()] = lines[i].Substring(c + 1).Trim();
                     }
-                    Interlocked.Increment(ref Requests);
                     int q = target.IndexOf('?');
                     string path = Uri.UnescapeDataString(q < 0 ? target : target.Substring(0, q));
                     string query = q < 0 ? "" : target.Substring(q + 1);

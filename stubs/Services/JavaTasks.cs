@@ -29,12 +29,6 @@ namespace Services
             AndroidHost.RegisterName(Resolve);
         }
 
-        /// <summary>The task kept under the name, or null.</summary>
-        public static JavaTask Find(string name)
-        {
-            lock (tasks) return tasks.TryGetValue(name, out AndroidJavaObject o) ? (JavaTask)AndroidHost.Unwrap(o) : null;
-        }
-
         /// <summary>The Java object for a typed word: a kept task, or a new one from `name:type[:options]`.</summary>
         static AndroidJavaObject Resolve(string word)
         {

@@ -10,9 +10,6 @@ namespace Services
 {
     public sealed class ServicesHost : IDisposable
     {
-        /// <summary>The running services (the latest started).</summary>
-        public static ServicesHost Current { get; private set; }
-
         public Settings Settings { get; }
         public Catalogue Catalogue { get; }
         public FileServer Files { get; }
@@ -66,7 +63,6 @@ namespace Services
             host.Android.Install();
             AndroidHost.RegisterName(host.Backend.HostObject);
             (log ?? (s => Debug.Log(s)))("[host] services up: " + host.Catalogue.Bots.Count + " bot(s), files at " + host.Files.BaseUrl + ", internal dir " + host.Settings.InternalFolder);
-            Current = host;
             return host;
         }
 
@@ -77,7 +73,6 @@ namespace Services
         {
             Android.Uninstall();
             Files.Dispose();
-            if (Current == this) Current = null;
         }
     }
 }

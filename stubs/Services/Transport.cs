@@ -19,7 +19,6 @@ namespace Services
 
         /// <summary>The connection to the backend; `net off` takes it down.</summary>
         public volatile bool Up = true;
-        public int Sent;
 
         public Transport(Settings settings, Backend backend, Action<string> say)
         {
@@ -33,7 +32,6 @@ namespace Services
         /// <summary>Java: NBFNetworkForUnity.sendRequest(int, byte[]).</summary>
         public void sendRequest(int requestId, byte[] data, AndroidJavaProxy bridge)
         {
-            Interlocked.Increment(ref Sent);
             if (bridge == null) bridge = AndroidHost.FindProxy("NetWorkUnityInterface");
             if (!Connected)
             {

@@ -22,9 +22,6 @@ namespace Services
         const float SyllableSeconds = 0.18f, GapSeconds = 0.04f, PauseSeconds = 0.2f;
         const int ItemSamples = SampleRate / 10;
 
-        /// <summary>Texts asked for, in order (for checks).</summary>
-        public static readonly List<string> Requests = new List<string>();
-
         /// <summary>Adds the TTS route to the file server and points the app's TtsPlayer at it.</summary>
         public static string Install(FileServer server)
         {
@@ -47,7 +44,6 @@ namespace Services
                 if (eq > 0) args[pair.Substring(0, eq)] = Uri.UnescapeDataString(pair.Substring(eq + 1));
             }
             args.TryGetValue("text", out string text);
-            lock (Requests) Requests.Add(text ?? "");
             return new FileServer.Reply { ContentType = "application/octet-stream", Body = JceUtils.Encode(Synthesize(text ?? "")) };
         }
 
