@@ -1,5 +1,6 @@
 // Stands in for the engine's AOT.MonoPInvokeCallbackAttribute: marks static methods that native code
-// calls back. Only a marker here.
+// calls back. Only a marker here; the app's own global MonoPInvokeCallbackAttribute is the one its
+// methods carry, and `using AOT;` needs the namespace.
 using System;
 
 namespace AOT
@@ -7,8 +8,5 @@ namespace AOT
     [AttributeUsage(AttributeTargets.Method)]
     public class MonoPInvokeCallbackAttribute : Attribute
     {
-        public MonoPInvokeCallbackAttribute(Type type)
-        {
-        }
     }
 }

@@ -24,7 +24,6 @@ namespace POpusCodec.Enums
 
     public enum OpusStatusCode
     {
-        OK = 0,
     }
 }
 

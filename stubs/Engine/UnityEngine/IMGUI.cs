@@ -2,7 +2,7 @@
 // nothing is drawn and no button is ever pressed.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperRight = 2 }
 
     public class GUIStyleState
     {
@@ -20,7 +20,6 @@ namespace UnityEngine
     public static class GUI
     {
         public static bool Button(Rect position, string text) => false;
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 

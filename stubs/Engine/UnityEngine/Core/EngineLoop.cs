@@ -1,4 +1,4 @@
-// Stand-in for the engine's player loop: frames, messages by reflection, coroutines, Invoke, deferred Destroy,
+// Stand-in for the engine's player loop: frames, messages by reflection, coroutines, deferred Destroy,
 // the list of scene roots, Time and Debug.
 using System;
 using System.Collections;
@@ -74,15 +74,11 @@ namespace UnityEngine
     public static class EngineLoop
     {
         enum Phase { Fixed, Update, EndOfFrame }
-        sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public float At, Rate; }
 
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
 
-        public static int MainThreadId { get; private set; } = Thread.CurrentThread.ManagedThreadId;
-        public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == MainThreadId;
         public static volatile bool StopRequested;
         /// <summary>Called on the loop thread after each frame (the host pumps its command queue here).</summary>
         public static event Action AfterFrame;
@@ -90,7 +86,6 @@ namespace UnityEngine
         public static void Run()
         {
             StopRequested = false;
-            MainThreadId = Thread.CurrentThread.ManagedThreadId;
             double last = clock.Elapsed.TotalSeconds;
             while (!StopRequested)
             {
@@ -105,7 +100,6 @@ namespace UnityEngine
 
         public static void Step(float dt)
         {
-            MainThreadId = Thread.CurrentThread.ManagedThreadId;
             Time.Advance(dt);
             Input.BeginFrame();
             RunCoroutines(Phase.Fixed);
@@ -114,7 +108,6 @@ namespace UnityEngine
                 if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Messages.Call(mb, "Start"); }
             foreach (MonoBehaviour mb in all)
                 if (mb.started && mb.isActiveAndEnabled) Messages.Call(mb, "Update");
-            RunInvokes();
             RunCoroutines(Phase.Update);
             foreach (MonoBehaviour mb in all)
                 if (mb.started && mb.isActiveAndEnabled) Messages.Call(mb, "LateUpdate");
@@ -153,21 +146,6 @@ namespace UnityEngine
             var due = toDestroy.Where(d => d.at <= Time.time).ToList();
             toDestroy.RemoveAll(d => d.at <= Time.time);
             foreach (var d in due) Object.DestroyImmediate(d.obj);
-        }
-
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float rate) =>
-            invokes.Add(new InvokeEntry { Owner = mb, Method = method, At = Time.time + delay, Rate = rate });
-        internal static void CancelInvoke(MonoBehaviour mb, string method) =>
-            invokes.RemoveAll(i => i.Owner == (object)mb && (method == null || i.Method == method));
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry i in invokes.ToArray())
-            {
-                if (i.Owner.destroyed) { invokes.Remove(i); continue; }
-                if (i.At > Time.time || !i.Owner.gameObject.activeInHierarchy) continue;
-                if (i.Rate > 0) i.At += i.Rate; else invokes.Remove(i);
-                Messages.Call(i.Owner, i.Method);
-            }
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -257,22 +235,19 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             realtimeSinceStartup += dt;
             time += deltaTime;
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -282,12 +257,9 @@ namespace UnityEngine
             lock (Console.Out) Console.Out.WriteLine(type == LogType.Log ? msg : "[" + type + "] " + msg);
         };
         public static void Log(object message) => Sink(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Sink(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Sink(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Sink(LogType.Exception, exception.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { /* nothing is drawn */ }

@@ -10,7 +10,6 @@ namespace UnityEngine
         readonly float[] m; // row-major
         float[] M => m ?? new float[16];
         Matrix4x4(float[] values) { m = values; }
-        public float this[int row, int col] => M[row * 4 + col];
         public static Matrix4x4 identity => new Matrix4x4(new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
         public static Matrix4x4 zero => new Matrix4x4(new float[16]);
         public static Matrix4x4 Scale(Vector3 s) => new Matrix4x4(new float[] { s.x, 0, 0, 0, 0, s.y, 0, 0, 0, 0, s.z, 0, 0, 0, 0, 1 });
@@ -90,7 +89,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public class Collider : Component
@@ -117,7 +115,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
     }
 
@@ -145,9 +142,6 @@ namespace UnityEngine
         /// <summary>Names of user layers 8..31, set by a program or a view; index = layer number.</summary>
         public static readonly string[] UserLayers = new string[32];
         static LayerMask() { UserLayers[8] = "Model"; }
-        public int value { get; set; }
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name)
         {
             int i = Array.IndexOf(builtIn, name);
@@ -160,7 +154,5 @@ namespace UnityEngine
     {
         static readonly System.Random rng = new System.Random();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float value => (float)rng.NextDouble();
     }
 }

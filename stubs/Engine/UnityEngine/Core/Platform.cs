@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -21,7 +21,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
     }
 
     public static class Screen
@@ -61,13 +60,10 @@ namespace UnityEngine
         static void Set(string key, object value) { lock (FilePath) { Values[key] = JsonSerializer.SerializeToElement(value); Save(); } }
         public static void SetString(string key, string value) => Set(key, value);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 
@@ -77,17 +73,13 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
-        public float deltaTime { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278, End, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
+        Escape = 27, Space = 32,
+        A = 97, C = 99, S = 115,
+        Home = 278
     }
 
     /// <summary>Input state is fed by a program: PressKey, QueueTouches, MouseDown/MouseMove/MouseUp.
@@ -106,7 +98,6 @@ namespace UnityEngine
         public static int touchCount => touchesNow.Length;
         public static Touch GetTouch(int index) => touchesNow[index];
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
@@ -116,9 +107,9 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { lock (gate) pendingKeys.Add(key); }
         /// <summary>One frame of touches, shown during one coming frame (queued frames show in order).</summary>
         public static void QueueTouches(params Touch[] frame) { lock (gate) pendingTouches.Enqueue(frame); }
-        public static void MouseDown(Vector2 pos) => QueueTouches(new Touch { position = pos, phase = TouchPhase.Began, tapCount = 1 });
+        public static void MouseDown(Vector2 pos) => QueueTouches(new Touch { position = pos, phase = TouchPhase.Began });
         public static void MouseMove(Vector2 pos) => QueueTouches(new Touch { position = pos, phase = TouchPhase.Moved });
-        public static void MouseUp(Vector2 pos) => QueueTouches(new Touch { position = pos, phase = TouchPhase.Ended, tapCount = 1 });
+        public static void MouseUp(Vector2 pos) => QueueTouches(new Touch { position = pos, phase = TouchPhase.Ended });
 
         internal static void BeginFrame()
         {

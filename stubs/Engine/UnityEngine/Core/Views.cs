@@ -63,11 +63,6 @@ namespace UnityEngine
         }
 
         /// <summary>Builds a view as a prefab asset: not in the scene, no messages; Instantiate makes live copies.</summary>
-        public static GameObject BuildPrefab(string json)
-        {
-            using JsonDocument doc = Parse(json);
-            return BuildPrefab(doc.RootElement);
-        }
         internal static GameObject BuildPrefab(JsonElement root) => Build(root).FirstOrDefault();
 
         static JsonDocument Parse(string json) => JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });

@@ -13,7 +13,7 @@ namespace UnityEngine
     /// The Java side as seen from C#. Classes are keyed by their short name (the part after the last
     /// '.'), e.g. "PelnetroBridge". A call looks for a handler of (class, method); an instance call
     /// without one falls back to a method of that name on the held C# object; anything else logs and
-    /// returns the default value. Every AndroidJavaProxy passed as an argument is kept in Proxies.
+    /// returns the default value. Every AndroidJavaProxy passed as an argument is kept (see FindProxy).
     /// </summary>
     public static class AndroidHost
     {
@@ -53,9 +53,6 @@ namespace UnityEngine
             lock (gate) return statics.TryGetValue((ShortName(className), fieldName), out value);
         }
 
-        /// <summary>Every proxy handed to a call, oldest first.</summary>
-        public static IReadOnlyList<AndroidJavaProxy> Proxies { get { lock (gate) return proxies.ToArray(); } }
-
         /// <summary>The newest proxy whose Java interface (full or short name) or C# class name is name.</summary>
         public static AndroidJavaProxy FindProxy(string name)
         {
@@ -90,12 +87,6 @@ namespace UnityEngine
             lock (gate) all = names.ToArray();
             foreach (var resolve in all) { AndroidJavaObject o = resolve(word); if (o != null) return o; }
             return null;
-        }
-
-        /// <summary>Forgets every handler, constructor, static field, proxy and name.</summary>
-        public static void Clear()
-        {
-            lock (gate) { handlers.Clear(); constructors.Clear(); statics.Clear(); proxies.Clear(); names.Clear(); }
         }
 
         internal static object Construct(string className, object[] args)
@@ -224,7 +215,6 @@ namespace UnityEngine
             Debug.LogWarning("AndroidJavaObject: no static field " + className + "." + fieldName);
             return default;
         }
-        public void SetStatic<T>(string fieldName, T val) => AndroidHost.SetStaticField(className, fieldName, val);
 
         public IntPtr GetRawObject() => AndroidJNI.Ref(instance);
 
@@ -265,7 +255,7 @@ namespace UnityEngine
     /// <summary>JNI handles are keys of a table of the C# objects they stand for.</summary>
     public static class AndroidJNI
     {
-        internal sealed class ClassRef { public readonly string Name; public readonly Type Type; public ClassRef(string n, Type t = null) { Name = n; Type = t; } }
+        internal sealed class ClassRef { }
         internal sealed class FieldRef { public readonly string Name; public FieldRef(string n) { Name = n; } }
 
         static readonly Dictionary<long, object> table = new Dictionary<long, object>();
@@ -286,7 +276,7 @@ namespace UnityEngine
         public static IntPtr GetObjectClass(IntPtr obj)
         {
             object o = Deref(obj);
-            return o == null ? IntPtr.Zero : Ref(new ClassRef(o.GetType().Name, o.GetType()));
+            return o == null ? IntPtr.Zero : Ref(new ClassRef());
         }
         public static IntPtr GetObjectField(IntPtr obj, IntPtr fieldID)
         {

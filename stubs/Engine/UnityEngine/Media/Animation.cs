@@ -9,9 +9,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
     public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
-    public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head, LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand }
+    public enum HumanBodyBones { LeftFoot = 5, RightFoot = 6, LeftHand = 17, RightHand = 18 }
 
     public sealed class AnimationEvent
     {
@@ -27,7 +27,7 @@ namespace UnityEngine
         {
             time = time, functionName = functionName, stringParameter = stringParameter, floatParameter = floatParameter,
             intParameter = intParameter, objectReferenceParameter = objectReferenceParameter,
-            animatorClipInfo = new AnimatorClipInfo(clip, 1f)
+            animatorClipInfo = new AnimatorClipInfo(clip)
         };
     }
 
@@ -49,23 +49,17 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         readonly AnimationClip clipValue;
-        readonly float weightValue;
-        internal AnimatorClipInfo(AnimationClip clip, float weight) { clipValue = clip; weightValue = weight; }
+        internal AnimatorClipInfo(AnimationClip clip) { clipValue = clip; }
         public AnimationClip clip => clipValue;
-        public float weight => weightValue;
     }
 
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        internal float stateLength, stateTime, stateSpeed;
-        internal bool looping;
+        internal float stateLength, stateTime;
 
         public bool IsName(string name) => name == stateName || name == "Base Layer." + stateName;
-        public float length => stateLength;
         public float normalizedTime => stateLength > 0 ? stateTime / stateLength : 0f;
-        public float speed => stateSpeed;
-        public bool loop => looping;
     }
 
     public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
@@ -112,14 +106,7 @@ namespace UnityEngine
         readonly Dictionary<AnimationClip, AnimationClip> overrides = new Dictionary<AnimationClip, AnimationClip>();
         RuntimeAnimatorController baseController;
 
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get => baseController;
-            set { baseController = value; name = value?.name ?? ""; }
-        }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { baseController = controller; name = controller?.name ?? ""; }
 
         internal override RuntimeAnimatorController Root => baseController?.Root ?? this;
 
@@ -158,11 +145,8 @@ namespace UnityEngine
         static readonly List<Animator> live = new List<Animator>();
         static bool hooked;
 
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        readonly HashSet<int> triggers = new HashSet<int>();
-        readonly Dictionary<AvatarIKGoal, (Vector3 pos, Quaternion rot, float posW, float rotW)> ik = new Dictionary<AvatarIKGoal, (Vector3, Quaternion, float, float)>();
         RuntimeAnimatorController controller;
         List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         string current, pending;
@@ -170,8 +154,6 @@ namespace UnityEngine
         bool fresh;
 
         public float speed = 1f;
-        Vector3 lookAtPosition;
-        float lookAtWeight;
 
         public Animator()
         {
@@ -219,18 +201,11 @@ namespace UnityEngine
             }
         }
 
-        public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => floats[id] = value;
         public void SetInteger(string name, int value) => ints[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => ints[id] = value;
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => bools[id] = value;
-        public void SetTrigger(string name) => triggers.Add(StringToHash(name));
-        public void SetTrigger(int id) => triggers.Add(id);
 
         // Play and cross-fades take effect on the next animator update, as in the engine.
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             pending = stateName;
@@ -250,25 +225,22 @@ namespace UnityEngine
             AnimationClip clip = CurrentClip;
             return new AnimatorStateInfo
             {
-                stateName = current, stateLength = clip?.length ?? 0f, stateTime = stateTime,
-                stateSpeed = speed, looping = clip != null && clip.isLooping
+                stateName = current, stateLength = clip?.length ?? 0f, stateTime = stateTime
             };
         }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             AnimationClip clip = CurrentClip;
-            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(clip, 1f) };
+            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(clip) };
         }
 
-        // IK and look-at targets are kept; no skeleton is posed.
-        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { var v = IK(goal); v.pos = goalPosition; ik[goal] = v; }
-        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { var v = IK(goal); v.rot = goalRotation; ik[goal] = v; }
-        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { var v = IK(goal); v.posW = value; ik[goal] = v; }
-        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { var v = IK(goal); v.rotW = value; ik[goal] = v; }
-        (Vector3 pos, Quaternion rot, float posW, float rotW) IK(AvatarIKGoal g) => ik.TryGetValue(g, out var v) ? v : (Vector3.zero, Quaternion.identity, 0f, 0f);
-        public void SetLookAtPosition(Vector3 position) => lookAtPosition = position;
-        public void SetLookAtWeight(float weight) => lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) => lookAtWeight = weight;
+        // IK and look-at targets are taken and dropped: no skeleton is posed.
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
+        public void SetLookAtPosition(Vector3 position) { }
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
 
         // The bone is the descendant transform named after the HumanBodyBones value.
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
@@ -347,7 +319,6 @@ namespace UnityEngine
                 if (t.hasExitTime != atExit || (t.from != null && t.from != current)) continue;
                 if (t.from == null && t.to == current) continue;
                 if (!t.conditions.All(Holds)) continue;
-                foreach (AnimatorCondition c in t.conditions) triggers.Remove(StringToHash(c.parameter));
                 return t;
             }
             return null;
@@ -356,8 +327,8 @@ namespace UnityEngine
         bool Holds(AnimatorCondition c)
         {
             int id = StringToHash(c.parameter);
-            float v = ints.TryGetValue(id, out int i) ? i : floats.TryGetValue(id, out float f) ? f : 0f;
-            bool flag = (bools.TryGetValue(id, out bool b) && b) || triggers.Contains(id);
+            float v = ints.TryGetValue(id, out int i) ? i : 0f;
+            bool flag = bools.TryGetValue(id, out bool b) && b;
             switch (c.mode)
             {
                 case AnimatorConditionMode.If: return flag;

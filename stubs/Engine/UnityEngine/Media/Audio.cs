@@ -9,8 +9,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum AudioType { UNKNOWN = 0, MPEG = 13, WAV = 20 }
+    public enum FFTWindow { BlackmanHarris = 5 }
 
     public sealed class AudioClip : Object
     {
@@ -205,11 +205,6 @@ namespace UnityEngine
             set { if (!ReferenceEquals(clipValue, value)) { clipValue = value; playing = paused = false; position = 0f; } }
         }
         public bool isPlaying => (playing && !paused) || oneShots.Count > 0;
-        public float time
-        {
-            get => position;
-            set { position = Math.Max(0f, value); clipValue?.setPosition?.Invoke(timeSamples); }
-        }
         int timeSamples => clipValue == null ? 0 : (int)(position * clipValue.frequency);
 
         public void Play()
@@ -260,10 +255,6 @@ namespace UnityEngine
             double x = 2 * Math.PI * i / (n - 1);
             switch (w)
             {
-                case FFTWindow.Triangle: return 1f - Math.Abs((i - (n - 1) / 2f) / ((n - 1) / 2f));
-                case FFTWindow.Hamming: return (float)(0.54 - 0.46 * Math.Cos(x));
-                case FFTWindow.Hanning: return (float)(0.5 - 0.5 * Math.Cos(x));
-                case FFTWindow.Blackman: return (float)(0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x));
                 case FFTWindow.BlackmanHarris: return (float)(0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x));
                 default: return 1f;
             }

@@ -23,7 +23,6 @@ namespace UnityEngine
 
     public sealed class AssetBundleRequest : AsyncOperation
     {
-        public Object asset => allAssets.FirstOrDefault();
         public Object[] allAssets { get; internal set; } = new Object[0];
         internal void Finish() => Complete();
     }
@@ -103,12 +102,6 @@ namespace UnityEngine
             return request;
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary)
-        {
-            try { return Register(null, ReadZip(new MemoryStream(binary ?? new byte[0]))); }
-            catch (Exception e) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory' (" + e.Message + ")"); return null; }
-        }
-
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             AssetBundle[] all;
@@ -128,7 +121,6 @@ namespace UnityEngine
 
         public string[] GetAllScenePaths() => entries.Keys.Where(IsScene).ToArray();
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name, Type type)
         {
@@ -179,7 +171,6 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).OfType<T>().ToArray();
         public Object[] LoadAllAssets(Type type)
         {
             var result = new List<Object>();
@@ -206,11 +197,7 @@ namespace UnityEngine
             return result.Where(o => o != null).ToArray();
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => Later(() => new[] { LoadAsset(name, type) });
         public AssetBundleRequest LoadAllAssetsAsync() => LoadAllAssetsAsync(typeof(Object));
-        public AssetBundleRequest LoadAllAssetsAsync<T>() => LoadAllAssetsAsync(typeof(T));
         public AssetBundleRequest LoadAllAssetsAsync(Type type) => Later(() => LoadAllAssets(type));
 
         // Objects are built on the frame loop (views make GameObjects).
@@ -302,16 +289,12 @@ namespace UnityEngine.SceneManagement
 
         SceneManager.Loaded Data => SceneManager.Get(handle);
         public string name => Data?.name;
-        public string path => Data?.path;
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded == true;
         public GameObject[] GetRootGameObjects() => SceneManager.RootsOf(handle);
 
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
     }
 
     public sealed class SceneLoadOperation : AsyncOperation
@@ -324,8 +307,8 @@ namespace UnityEngine.SceneManagement
     {
         internal sealed class Loaded
         {
-            public int handle, buildIndex;
-            public string name, path;
+            public int handle;
+            public string name;
             public bool loaded;
             public List<GameObject> roots = new List<GameObject>();
         }
@@ -364,13 +347,6 @@ namespace UnityEngine.SceneManagement
             return null;
         }
 
-        static int BuildIndex(string name)
-        {
-            string dir = Path.Combine(Resources.Folder, "Scenes");
-            if (!Directory.Exists(dir)) return -1;
-            return Directory.GetFiles(dir, "*.json").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToList().IndexOf(name);
-        }
-
         // As in the engine, the new scene is built at the end of the frame.
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -405,7 +381,7 @@ namespace UnityEngine.SceneManagement
                 foreach (Loaded old in scenes.ToArray()) Forget(old);
             }
             string name = Path.GetFileNameWithoutExtension(path);
-            var s = new Loaded { handle = ++nextHandle, name = name, path = path, buildIndex = BuildIndex(name) };
+            var s = new Loaded { handle = ++nextHandle, name = name };
             all[s.handle] = s;
             scenes.Add(s);
             s.roots = Views.BuildScene(json);

@@ -1,16 +1,16 @@
 // Stand-in for the engine's rendering types (cameras, renderers, meshes, materials, shaders,
 // textures, sprites, fonts) and the small rendering namespaces the app names: U2D, Profiling,
-// Playables, PostProcessing, Assertions.Comparers. Values are kept; nothing is drawn.
+// Playables, PostProcessing, Assertions.Comparers. Values the app reads back are kept; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror }
+    public enum DepthTextureMode { Depth = 1 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+    public enum TextureWrapMode { Clamp = 1 }
 
     public sealed class Camera : Behaviour
     {
@@ -86,16 +86,14 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; }
+    public class SpriteRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh;
         public Transform[] bones = new Transform[0];
-        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 
-        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
+        public void SetBlendShapeWeight(int index, float value) { }
     }
 
     public struct CombineInstance
@@ -107,28 +105,24 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         public List<string> blendShapeNames = new List<string>();
-        public int subMeshCount = 1;
 
         public int blendShapeCount => blendShapeNames.Count;
         public string GetBlendShapeName(int index) => blendShapeNames[index];
         public int GetBlendShapeIndex(string blendShapeName) => blendShapeNames.IndexOf(blendShapeName);
 
-        // Keeps what a combined mesh is made of: one submesh per source (or one in all) and the
-        // blend shapes of every source.
+        // Keeps the blend shapes of every source of a combined mesh.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             foreach (CombineInstance ci in combine)
                 if (ci.mesh != null)
                     foreach (string s in ci.mesh.blendShapeNames)
                         if (!blendShapeNames.Contains(s)) blendShapeNames.Add(s);
-            subMeshCount = mergeSubMeshes ? 1 : Math.Max(1, combine.Length);
         }
     }
 
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
         public static int globalMaximumLOD = int.MaxValue;
 
         public static Shader Find(string name)
@@ -139,8 +133,8 @@ namespace UnityEngine
                 return s;
             }
         }
-        public static void SetGlobalVector(string name, Vector4 value) { lock (globals) globals[name] = value; }
-        public static void SetGlobalColor(string name, Color value) { lock (globals) globals[name] = value; }
+        public static void SetGlobalVector(string name, Vector4 value) { }
+        public static void SetGlobalColor(string name, Color value) { }
     }
 
     public class Material : Object
@@ -175,41 +169,25 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        Color32[] pixels;
-        byte[] encoded;
-        readonly TextureFormat format;
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
         Texture2D() : this(2, 2) { }
 
-        Color32[] Pixels => pixels ??= new Color32[Math.Max(0, width * height)];
 
-
-        // Nothing is drawn, so the screen (or active render texture) reads as black.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++)
-                {
-                    int px = destX + x, py = destY + y;
-                    if (px < width && py < height) Pixels[py * width + px] = new Color32(0, 0, 0, 255);
-                }
-            encoded = null;
-        }
+        // Nothing is drawn and no pixel is read back, so there is nothing to copy.
+        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() => Apply(true);
-        public void Apply(bool updateMipmaps) => encoded = null;
+        public void Apply(bool updateMipmaps) { }
 
-        // Keeps the file bytes and takes the size from a PNG or JPEG header.
+        // Takes the size from a PNG or JPEG header.
         public bool LoadImage(byte[] data)
         {
             if (!ImageSize(data, out int w, out int h)) return false;
-            width = w; height = h; pixels = null; encoded = data;
+            width = w; height = h;
             return true;
         }
 
@@ -248,18 +226,15 @@ namespace UnityEngine
         static readonly List<RenderTexture> pool = new List<RenderTexture>();
         public static RenderTexture active;
         public bool autoGenerateMips = true;
-        public int depth;
-        public RenderTextureFormat format;
-        public bool created { get; private set; }
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            this.width = width; this.height = height; this.depth = depth; this.format = format;
+            this.width = width; this.height = height;
         }
 
-        public bool Create() => created = true;
-        public void Release() => created = false;
+        public bool Create() => true;
+        public void Release() { }
 
         public static RenderTexture GetTemporary(int width, int height)
         {
@@ -281,7 +256,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        // Nothing is drawn: a blit only marks the destination as written.
+        // Nothing is drawn.
         public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null, -1);
         public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest, mat, -1);
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) => dest?.Create();
@@ -289,16 +264,9 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite
-        {
-            texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture?.name ?? ""
-        };
-        // A blank sprite (art is not shipped): 1x1 texture.
-        Sprite() { texture = new Texture2D(1, 1); rect = new Rect(0, 0, 1, 1); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture?.name ?? "" };
+        // A blank sprite (art is not shipped).
+        Sprite() { }
     }
 
     public sealed class Font : Object { }
@@ -308,11 +276,7 @@ namespace UnityEngine
     public static class GL
     {
         public static bool invertCulling;
-        public static Color clearColor { get; private set; }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
-        {
-            if (clearColor) GL.clearColor = backgroundColor;
-        }
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
     }
 
     public static class QualitySettings
@@ -363,8 +327,6 @@ namespace UnityEngine.Profiling
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     public struct PlayableBinding
     {
         public string streamName;
@@ -381,15 +343,13 @@ namespace UnityEngine.Playables
     // The director's time runs only when the app sets it (TimelineAnchor advances it by hand).
     public class PlayableDirector : Behaviour
     {
-        readonly Dictionary<Object, Object> genericBindings = new Dictionary<Object, Object>();
         public PlayableAsset playableAsset;
         public double time;
         public double initialTime;
-        public PlayState state { get; private set; }
         public double duration => playableAsset?.duration ?? 0;
 
-        public void SetGenericBinding(Object key, Object value) { if (key != null) genericBindings[key] = value; }
-        public void Play() { time = initialTime; state = PlayState.Playing; }
+        public void SetGenericBinding(Object key, Object value) { }
+        public void Play() => time = initialTime;
     }
 }
 

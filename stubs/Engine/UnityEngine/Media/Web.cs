@@ -93,8 +93,7 @@ namespace UnityEngine
 
     public sealed class Ping
     {
-        public readonly string ip;
-        public Ping(string address) { ip = address; }
+        public Ping(string address) { }
         // A reply comes back exactly when the program's network is up.
         public bool isDone => Application.internetReachability != NetworkReachability.NotReachable;
     }
@@ -104,14 +103,11 @@ namespace UnityEngine
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly MemoryStream received = new MemoryStream();
         volatile bool done;
-        long expected = -1;
         byte[] result;
         Texture2D textureValue;
-        AssetBundle bundleValue;
 
         public string url { get; }
         public string error { get; private set; }
-        public int responseCode { get; private set; }
         public bool isDone => done;
         public override bool keepWaiting => !done;
 
@@ -120,22 +116,13 @@ namespace UnityEngine
             this.url = url;
             Task.Run(async () =>
             {
-                var (code, err) = await Transfer.Run(url ?? "", "GET", new Dictionary<string, string>(), null,
-                    (c, length) => expected = length, (chunk, n) => { lock (received) received.Write(chunk, 0, n); }, cancel.Token);
-                responseCode = (int)code;
+                var (_, err) = await Transfer.Run(url ?? "", "GET", new Dictionary<string, string>(), null,
+                    (c, length) => { }, (chunk, n) => { lock (received) received.Write(chunk, 0, n); }, cancel.Token);
                 error = err;
                 done = true;
             });
         }
 
-        public float progress
-        {
-            get
-            {
-                if (done) return 1f;
-                lock (received) return expected > 0 ? (float)received.Length / expected : 0f;
-            }
-        }
         public byte[] bytes { get { if (!done) return new byte[0]; lock (received) return result ??= received.ToArray(); } }
         public string text => new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
         public Texture2D texture
@@ -150,11 +137,8 @@ namespace UnityEngine
                 return textureValue;
             }
         }
-        public AssetBundle assetBundle => bundleValue ??= done ? AssetBundle.LoadFromMemory(bytes) : null;
 
         public AudioClip GetAudioClip() => GetAudioClip(true, false, AudioType.UNKNOWN);
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false, AudioType.UNKNOWN);
-        public AudioClip GetAudioClip(bool threeD, bool stream) => GetAudioClip(threeD, stream, AudioType.UNKNOWN);
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
         {
             string name = Path.GetFileNameWithoutExtension(url ?? "");
@@ -179,16 +163,9 @@ namespace UnityEngine.Networking
     {
         protected DownloadHandler() { }
 
-        public bool isDone { get; internal set; }
         public byte[] data => GetData();
-        public string text => GetText();
 
         protected virtual byte[] GetData() => null;
-        protected virtual string GetText()
-        {
-            byte[] d = GetData();
-            return d == null ? null : new UTF8Encoding(false).GetString(d).TrimStart('\uFEFF');
-        }
         protected virtual bool ReceiveData(byte[] data, int dataLength) => true;
         protected virtual void ReceiveContentLengthHeader(ulong contentLength) => ReceiveContentLength((int)Math.Min(contentLength, int.MaxValue));
         protected virtual void ReceiveContentLength(int contentLength) { }
@@ -198,20 +175,16 @@ namespace UnityEngine.Networking
 
         internal void OnLength(ulong n) => ReceiveContentLengthHeader(n);
         internal bool OnData(byte[] d, int n) => ReceiveData(d, n);
-        internal void OnComplete() { isDone = true; CompleteContent(); }
-        internal float Progress => GetProgress();
+        internal void OnComplete() => CompleteContent();
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
         readonly MemoryStream buffer = new MemoryStream();
-        long expected = -1;
 
         public DownloadHandlerBuffer() { }
         protected override bool ReceiveData(byte[] data, int dataLength) { buffer.Write(data, 0, dataLength); return true; }
-        protected override void ReceiveContentLengthHeader(ulong contentLength) => expected = (long)contentLength;
         protected override byte[] GetData() => buffer.ToArray();
-        protected override float GetProgress() => isDone ? 1f : expected > 0 ? (float)buffer.Length / expected : 0f;
     }
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
@@ -237,7 +210,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public bool chunkedTransfer { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
@@ -246,9 +218,6 @@ namespace UnityEngine.Networking
         public ulong downloadedBytes { get; private set; }
         public float downloadProgress => isDone ? 1f : expected > 0 ? (float)downloadedBytes / expected : 0f;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler;

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint }
 
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
@@ -18,19 +18,15 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Transition transition { get => m_Transition; set => m_Transition = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        protected bool isPointerDown { get; private set; }
 
         public virtual bool IsInteractable() => m_Interactable;
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable())
-                isPointerDown = true;
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            isPointerDown = false;
         }
     }
 
@@ -58,8 +54,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get => m_IsOn; set => Set(value); }
-
-        public ToggleGroup group { get => m_Group; set => SetToggleGroup(value); }
 
         protected override void OnEnable()
         {
@@ -147,7 +141,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
 
         private void Set(float input)
@@ -177,9 +170,6 @@ namespace UnityEngine.UI
         private bool m_Dragging;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
 
         private RectTransform viewRect => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 

@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
     }
 
     public interface IEventSystemHandler { }

@@ -1,5 +1,6 @@
-// Stand-in for the engine's UnityEngine.Events: UnityAction, UnityEvent and UnityEvent<T0>, with
-// runtime listeners and persistent listeners (a target Object and a method name, as a view gives them).
+// Stand-in for the engine's UnityEngine.Events: UnityAction, UnityEvent (runtime and persistent
+// listeners) and UnityEvent<T0> (persistent listeners only). A persistent listener is a target
+// Object and a method name, as a view gives them.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,7 +9,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
     {
@@ -76,8 +76,6 @@ namespace UnityEngine.Events
         [NonSerialized] private readonly List<UnityAction> m_calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
-        public void RemoveAllListeners() => m_calls.Clear();
 
         public void Invoke()
         {
@@ -89,17 +87,9 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] private readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
-        public void RemoveAllListeners() => m_calls.Clear();
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(typeof(T0), arg0);
-            foreach (UnityAction<T0> call in m_calls.ToArray())
-                call(arg0);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the engine's UI graphics: Graphic, MaskableGraphic, Image, RawImage, Text, the mesh
 // builder VertexHelper (UnityEngine.UI) and TextGenerator with its settings (UnityEngine). Nothing is
-// drawn; the values are kept and the text layout is measured on a simple glyph-width model.
+// drawn (VertexHelper drops the mesh it is given); the values are kept and the text layout is measured
+// on a simple glyph-width model.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -8,31 +9,16 @@ namespace UnityEngine.UI
 {
     public class VertexHelper
     {
-        private readonly List<Vector3> m_positions = new List<Vector3>();
-        private readonly List<Color32> m_colors = new List<Color32>();
-        private readonly List<Vector2> m_uvs = new List<Vector2>();
-        private readonly List<int> m_indices = new List<int>();
-
         public void Clear()
         {
-            m_positions.Clear();
-            m_colors.Clear();
-            m_uvs.Clear();
-            m_indices.Clear();
         }
 
         public void AddVert(Vector3 position, Color32 color, Vector2 uv)
         {
-            m_positions.Add(position);
-            m_colors.Add(color);
-            m_uvs.Add(uv);
         }
 
         public void AddTriangle(int a, int b, int c)
         {
-            m_indices.Add(a);
-            m_indices.Add(b);
-            m_indices.Add(c);
         }
     }
 
@@ -99,7 +85,7 @@ namespace UnityEngine.UI
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings { font = font, fontSize = fontSize, lineSpacing = lineSpacing, generationExtents = extents };
+            return new TextGenerationSettings { fontSize = fontSize, lineSpacing = lineSpacing, generationExtents = extents };
         }
     }
 }
@@ -108,7 +94,6 @@ namespace UnityEngine
 {
     public struct TextGenerationSettings
     {
-        public Font font;
         public int fontSize;
         public float lineSpacing;
         public Vector2 generationExtents;
