@@ -61,7 +61,7 @@ namespace UnityEngine.UI
                     case CanvasScaler scaler: sb.Append(" match=").Append(scaler.matchWidthOrHeight.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
                     case Slider slider: sb.Append(" slider=").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); break;
                     case Skybox: sb.Append(" skybox"); break;
-                    case SpriteRenderer sprite: sb.Append(" sprite=").Append(sprite.sprite != null ? sprite.sprite.name : "none"); break;
+                    case SpriteRenderer: sb.Append(" sprite"); break;
                     case Spine.Unity.SkeletonAnimation spine: sb.Append(" spine=").Append(spine.AnimationName ?? "none"); break;
                 }
             }
