@@ -56,10 +56,10 @@ namespace Tests
                 + "tap " + items + "30103\nwait 0.4\nscreen\ntap UICanvas/ItemPreviewPanel(Clone)/CloseBtn\n"
                 + "tap " + items + "30107\nwait 0.4\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/StorePanel/TabLayout/danceToggle\nwait 0.4\ntap UICanvas/StorePanel/DancePage/Scroll View/Content/20103\n" + Buy
-                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen");
+                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen\nkey back\nwait 0.3\nscreen");
 
             string[] s = Screens(log);
-            Assert.True(s.Length == 4, log);
+            Assert.True(s.Length == 5, log);
             Assert.Equal("toggle=on", Shown(s[0], "UICanvas/StorePanel/TabLayout/giftToggle"));
             Assert.NotNull(Shown(s[0], Gift + "40102/Name"));
             // Bought: the server took the price, the cell shows "had", and a tap previews it.
@@ -77,6 +77,11 @@ namespace Tests
             Assert.Equal("500", LastLeftScore(log));
             Assert.Equal("toggle=on", Shown(s[3], "UICanvas/StorePanel/TabLayout/functionToggle"));
             Assert.NotNull(Shown(s[3], "UICanvas/StorePanel/FunctionPage/Scroll View/Content/50102/Name"));
+            // After four tabs only the last one's page and "On" image are shown.
+            Assert.Single(Regex.Matches(s[3], "(?m)^UICanvas/StorePanel/\\w+Page$"));
+            Assert.Single(Regex.Matches(s[3], "(?m)^UICanvas/StorePanel/TabLayout/\\w+/On "));
+            // The first back after the purchases closes the shop (the destroyed buy popups are passed over).
+            Assert.Null(Shown(s[4], "UICanvas/StorePanel"));
         }
 
         [Fact]

@@ -307,8 +307,9 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject owner;
-        public GameObject gameObject => owner;
-        public Transform transform => owner?.transform;
+        // As in the engine, a destroyed component hands back no object: reading it throws.
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner;
+        public Transform transform => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner?.transform;
         public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
         public string tag { get => owner.tag; set => owner.tag = value; }
         public bool CompareTag(string t) => owner.CompareTag(t);
@@ -340,6 +341,12 @@ namespace UnityEngine
             owner.components.Remove(this);
             destroyed = true;
         }
+    }
+
+    /// <summary>Thrown when a destroyed component's object is read.</summary>
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Behaviour : Component
