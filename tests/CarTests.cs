@@ -35,7 +35,7 @@ namespace Tests
             int bot = After(log, "streaming/bin/20004/bot.cfg", planC);
             After(log, "suitName: daji_car, suitNameFile: daji_car, isDefault: 1", bot);
             int scene = After(log, "default scene name:scene_car", bot);
-            After(log, "speechActionDatas.Count-->11", scene);
+            After(log, "speechActionDatas.Count-->15", scene);
 
             // The car scene comes from the shipped bundle, with InitSceneForCar, and the whole-prefab avatar under the stub.
             int init = After(log, "start to load scene-->scene_car", scene);

@@ -94,13 +94,17 @@ namespace Tests
                 + "tap UICanvas/StorePanel/CloseBtn\nwait 0.4\ntap UICanvas/WuPinBtn\nwait 0.5\nscreen\n"
                 + "tap " + bagGift + "\nwait 1.5\ntap UICanvas/WuPinBtn\nwait 0.5\nscreen\n"
                 + "tap UICanvas/BagItemPanel(Clone)/TabLayout/danceItemToggle\nwait 0.4\n"
-                + "tap UICanvas/BagItemPanel(Clone)/DancePage/Scroll View/Content/20102\nwait 1\nscreen");
+                + "tap UICanvas/BagItemPanel(Clone)/DancePage/Scroll View/Content/20102\nwait 1\nscreen\nwait 3.5");
 
             string[] s = Screens(log);
             Assert.True(s.Length == 3, log);
             Assert.Equal("text=\"玫瑰<color=#FED836>(2)</color>\"", Shown(s[0], bagGift + "/Name"));
             Assert.Contains("[server] cmd 4007 AvataUsePropRequest uid=10001 item{propId=40102", log);
             Assert.Contains("SubmitTask = ItemActionTask", log);
+            // The gift plays its action and line and ends with the action; the dance ends with its clip.
+            Assert.Contains("ItemActionTask ]  play tts, speechText = 谢谢你的玫瑰", log);
+            Assert.Contains("Stop task--->ITEM_ACTION---res-->on_anim_end", log);
+            Assert.Contains("DanceActionTask ] -------Stop Dance------scene_dance01", log);
             // One used: one left, and the rose's intimacy added by the server.
             Assert.Equal("text=\"玫瑰<color=#FED836>(1)</color>\"", Shown(s[1], bagGift + "/Name"));
             Assert.Contains("SubmitTask = DanceActionTask", log);
