@@ -56,10 +56,10 @@ namespace Tests
                 + "tap " + items + "30103\nwait 0.4\nscreen\ntap UICanvas/ItemPreviewPanel(Clone)/CloseBtn\n"
                 + "tap " + items + "30107\nwait 0.4\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/StorePanel/TabLayout/danceToggle\nwait 0.4\ntap UICanvas/StorePanel/DancePage/Scroll View/Content/20103\n" + Buy
-                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen");
+                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen\nkey back\nwait 0.3\nscreen");
 
             string[] s = Screens(log);
-            Assert.True(s.Length == 4, log);
+            Assert.True(s.Length == 5, log);
             Assert.Equal("toggle=on", Shown(s[0], "UICanvas/StorePanel/TabLayout/giftToggle"));
             Assert.NotNull(Shown(s[0], Gift + "40102/Name"));
             // Bought: the server took the price, the cell shows "had", and a tap previews it.
@@ -77,6 +77,11 @@ namespace Tests
             Assert.Equal("500", LastLeftScore(log));
             Assert.Equal("toggle=on", Shown(s[3], "UICanvas/StorePanel/TabLayout/functionToggle"));
             Assert.NotNull(Shown(s[3], "UICanvas/StorePanel/FunctionPage/Scroll View/Content/50102/Name"));
+            // After four tabs only the last one's page and "On" image are shown.
+            Assert.Single(Regex.Matches(s[3], "(?m)^UICanvas/StorePanel/\\w+Page$"));
+            Assert.Single(Regex.Matches(s[3], "(?m)^UICanvas/StorePanel/TabLayout/\\w+/On "));
+            // The first back after the purchases closes the shop (the destroyed buy popups are passed over).
+            Assert.Null(Shown(s[4], "UICanvas/StorePanel"));
         }
 
         [Fact]
@@ -89,13 +94,17 @@ namespace Tests
                 + "tap UICanvas/StorePanel/CloseBtn\nwait 0.4\ntap UICanvas/WuPinBtn\nwait 0.5\nscreen\n"
                 + "tap " + bagGift + "\nwait 1.5\ntap UICanvas/WuPinBtn\nwait 0.5\nscreen\n"
                 + "tap UICanvas/BagItemPanel(Clone)/TabLayout/danceItemToggle\nwait 0.4\n"
-                + "tap UICanvas/BagItemPanel(Clone)/DancePage/Scroll View/Content/20102\nwait 1\nscreen");
+                + "tap UICanvas/BagItemPanel(Clone)/DancePage/Scroll View/Content/20102\nwait 1\nscreen\nwait 3.5");
 
             string[] s = Screens(log);
             Assert.True(s.Length == 3, log);
             Assert.Equal("text=\"玫瑰<color=#FED836>(2)</color>\"", Shown(s[0], bagGift + "/Name"));
             Assert.Contains("[server] cmd 4007 AvataUsePropRequest uid=10001 item{propId=40102", log);
             Assert.Contains("SubmitTask = ItemActionTask", log);
+            // The gift plays its action and line and ends with the action; the dance ends with its clip.
+            Assert.Contains("ItemActionTask ]  play tts, speechText = 谢谢你的玫瑰", log);
+            Assert.Contains("Stop task--->ITEM_ACTION---res-->on_anim_end", log);
+            Assert.Contains("DanceActionTask ] -------Stop Dance------scene_dance01", log);
             // One used: one left, and the rose's intimacy added by the server.
             Assert.Equal("text=\"玫瑰<color=#FED836>(1)</color>\"", Shown(s[1], bagGift + "/Name"));
             Assert.Contains("SubmitTask = DanceActionTask", log);
