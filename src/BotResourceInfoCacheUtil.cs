@@ -102,7 +102,9 @@ public class BotResourceInfoCacheUtil
     }
 
     /// <summary>
-    /// Inserts the package, or replaces the row of the same bot, version and resource type.
+    /// Inserts the package, or replaces the row of the same bot, version and resource type. The
+    /// server's list (a package with no zip on disk yet) takes the stored local state of the same
+    /// package (same MD5), so saving the list does not undo a finished unzip.
     /// </summary>
     public void SaveResInfo(ResInfo resInfo)
     {
@@ -113,8 +115,11 @@ public class BotResourceInfoCacheUtil
             return;
         }
         string[] conds = { "botId=" + resInfo.botId, "avcVersion=" + resInfo.avcVersion, "resType=" + resInfo.resType };
-        if (dbHandler.Select<ResInfo>(conds) != null)
+        ResInfo stored = dbHandler.Select<ResInfo>(conds);
+        if (stored != null)
         {
+            if (resInfo.zipFilePath == null && resInfo.zipFileMD5 == stored.zipFileMD5)
+                resInfo.resLocalState = stored.resLocalState;
             dbHandler.Update(resInfo, conds);
         }
         else

@@ -836,9 +836,10 @@ public class CharacterItem : MonoBehaviour
             if (res4)
             {
                 resInfo.filePath = dirName;
-                // State 1 is set only after a successful unzip; the type parser then reads the
-                // config from the unpacked folder.
+                // State 1 is set and saved only after a successful unzip; the type parser then
+                // reads the config from the unpacked folder.
                 resInfo.resLocalState = 1; // 解压成功
+                BotResourceInfoCacheUtil.GetInstance().SaveResInfo(resInfo);
                 LogUtils.d("kpm Unity--->CharacterItem --info.Key(RegisteCompleteBack)-->" + resInfo.resType);
                 UniAvataResourceType uAvaType = (UniAvataResourceType)resInfo.resType;
                 // Only types with an entry in compleDelegatePer get their config parsed; others

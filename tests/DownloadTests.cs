@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The bot's packages from the program's start: the first download into the avatar scene, the
-    /// second start from the cache, the mobile-data alert, a failing server with the retry button, and the
-    /// resume of a part-downloaded zip.</summary>
+    /// second start from the cache, the second bot's card, the mobile-data alert, a failing server with the
+    /// retry button, and the resume of a part-downloaded zip.</summary>
     public class DownloadTests
     {
         const string PackageGet = "[http] GET /res/14004/";
@@ -92,6 +92,34 @@ namespace Tests
             Assert.Equal(written, File.GetLastWriteTimeUtc(zip));
             AssertInTheAvatarScene(log);
             Assert.Contains("\nUICanvas/ScoreArea/ScoreText", log);
+        }
+
+        [Fact]
+        public void TheSecondBotsCardDownloadsActivatesIntoItsSceneAndTheNextStartTakesItFromTheCache()
+        {
+            const string card = "Canvas/Scroll View/Viewport/CharacterPanel/Character_14005/";
+            string data = HostRun.NewDataFolder();
+
+            string log = HostRun.Run(data, "server files off\nwait 2.5\nserver files on\ntap " + card + "DownloadBtn\nwait 5\nscreen\n"
+                + "tap " + card + "DownloadBtn\nwait 8");
+
+            Assert.DoesNotContain("tap: nothing to press", log);
+            Assert.Equal(4, Regex.Matches(log, @"GET /res/14005/(14005_\w+_1\.zip) bytes \S+ -> 206").Select(m => m.Groups[1].Value).Distinct().Count());
+            int activate = log.IndexOf(card + "DownloadBtn/Text text=\"激活\"");
+            Assert.True(activate > 0, log);
+            Assert.Contains("set avatar info-->14005", log.Substring(activate));
+            AssertInTheAvatarScene(log.Substring(activate));
+            // Each unzipped package is recorded as finished.
+            Assert.Equal(4, Count(data, "SELECT COUNT(*) FROM resinfos WHERE botId=14005 AND resLocalState=1"));
+
+            File.WriteAllText(Path.Combine(data, "host.settings"), "DefaultBotId=14005\n");
+            string next = HostRun.Run(data, "wait 7");
+
+            Assert.Contains("beaconReport(Avatar_loading, homepage, , resource_load,", next);
+            Assert.DoesNotContain("GET /res/", next);
+            Assert.DoesNotContain("LoadingTask resInfo.zipFilePath2", next);
+            Assert.Contains("set avatar info-->14005", next);
+            AssertInTheAvatarScene(next);
         }
 
         [Fact]
