@@ -134,7 +134,8 @@ namespace Tests
                 + "tap UICanvas/roleSwitchPannel(Clone)/Scroll View/Content/0\nwait 0.5\nscreen\n"
                 + "tap " + details + "0/Abilities/Content/1\nwait 0.4\nscreen\ntap UICanvas/buyAbilitysPanel(Clone)/Bg/OkBtn\nwait 1\n"
                 + "tap " + details + "0/Abilities/Content/1\nwait 0.4\nkey back\nwait 0.3\n"
-                + "tap " + details + "1/UseSwitchBtn\nwait 12");
+                + "tap " + details + "1/UseSwitchBtn\nwait 12\ntouch 540 1154\nwait 4\ntap UICanvas/TeXiaoBtn\nwait 0.5\n"
+                + "tap UICanvas/BagSceneEffectPanel(Clone)/ScenePage/Scroll View/Content/61002\nwait 2");
 
             string[] s = Screens(log);
             Assert.True(s.Length == 2, log);
@@ -151,6 +152,10 @@ namespace Tests
             string after = log.Substring(log.IndexOf("switch success"));
             Assert.Contains("lastUsedBotId=14005", after.Substring(after.IndexOf("cmd 4005")));
             Assert.Contains("set avatar info-->14005", after);
+            // The new bot's avatar info, from its own packages: its touch actions, its scene from its folder.
+            Assert.Matches(@"BotId = 14005, avatarActionInfos\.size = [1-9]", after);
+            Assert.Contains("onTaskStop TouchActionTask", after);
+            Assert.Contains("scene--> scene_dajinvpu res load finish", after);
         }
 
         [Fact]
