@@ -77,6 +77,8 @@ namespace Host
                     break;
                 case "drag":
                     Vector2 from = new Vector2(F(w[1]), F(w[2])), to = new Vector2(F(w[3]), F(w[4]));
+                    // A drag that starts on a UI object also gives the event system its pointer and drag events.
+                    UnityEngine.UI.UIInput.Drag(from, to, 10);
                     Input.MouseDown(from);
                     for (int i = 1; i <= 10; i++) Input.MouseMove(Vector2.Lerp(from, to, i / 10f));
                     Input.MouseUp(to);

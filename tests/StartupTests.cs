@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The program from its start: boot, the startup screen's requests, a failing transport.</summary>
+    /// <summary>The program from its start: boot, the startup screen's requests and cards, a failing transport.</summary>
     public class StartupTests
     {
         [Fact]
@@ -58,6 +58,15 @@ namespace Tests
                 byte[] zip = File.ReadAllBytes(Path.Combine(data, "internal", "zip", d.Key));
                 Assert.Equal(d.Value, System.Convert.ToHexStringLower(MD5.HashData(zip)));
             }
+        }
+
+        [Fact]
+        public void ASwipeOnACardGivesTheCardListItsDragEvents()
+        {
+            // The download server refuses, so the first screen stays with its cards; the finger goes left.
+            string log = HostRun.Run(HostRun.NewDataFolder(), "server files off\nwait 2.5\ndrag 350 960 50 960\nwait 1");
+
+            Assert.Contains("CenterOnChild ] OnEndDrag--->(-300.0, 0.0)", log);
         }
 
         [Fact]

@@ -28,6 +28,71 @@ namespace UnityEngine.UI
             return pressed;
         }
 
+        // A finger drawn from one screen point to another in the given steps, as a touch screen's event
+        // system sends it: pointer down on the UI object under the start point, then begin drag, drag and
+        // end drag to the nearest drag handler up from that object (what was pressed is released when the
+        // drag begins, with no click).
+        public static void Drag(Vector2 from, Vector2 to, int steps)
+        {
+            GameObject go = ObjectAt(from);
+            if (go == null)
+                return;
+            var data = new PointerEventData { position = from, pressPosition = from };
+            GameObject press = Press(go, data);
+            GameObject drag = HandlerOf<IDragHandler>(go);
+            for (int i = 1; i <= steps; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, (float)i / steps);
+                data.delta = p - data.position;
+                data.position = p;
+                if (i == 1 && drag != null)
+                    Execute<IBeginDragHandler>(drag, data, (h, d) => h.OnBeginDrag(d));
+                if (i == 1 && press != null && press != drag)
+                {
+                    Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
+                    press = null;
+                }
+                if (drag != null)
+                    Execute<IDragHandler>(drag, data, (h, d) => h.OnDrag(d));
+            }
+            if (press != null)
+                Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
+            if (drag != null)
+                Execute<IEndDragHandler>(drag, data, (h, d) => h.OnEndDrag(d));
+        }
+
+        // The UI object under a screen point: the last drawn enabled graphic whose rect holds the point,
+        // root canvas by root canvas in hierarchy order (a later one draws over an earlier one).
+        private static GameObject ObjectAt(Vector2 point)
+        {
+            GameObject hit = null;
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
+                if (canvas.rootCanvas == canvas && canvas.renderMode != RenderMode.WorldSpace && canvas.transform is RectTransform crt)
+                {
+                    // The screen point in the canvas's space, as ScreenPoint maps it the other way.
+                    Vector3 world = crt.TransformPoint(point / canvas.scaleFactor + crt.rect.min);
+                    hit = Under(canvas.transform, world) ?? hit;
+                }
+            return hit;
+        }
+
+        private static GameObject Under(Transform t, Vector3 world)
+        {
+            if (!t.gameObject.activeSelf)
+                return null;
+            GameObject hit = null;
+            if (t is RectTransform rt && t.GetComponent<Graphic>() is Graphic g && g.enabled)
+            {
+                Vector2 local = rt.InverseTransformPoint(world);
+                Rect r = rt.rect;
+                if (local.x >= r.xMin && local.x <= r.xMax && local.y >= r.yMin && local.y <= r.yMax)
+                    hit = t.gameObject;
+            }
+            for (int i = 0; i < t.childCount; i++)
+                hit = Under(t.GetChild(i), world) ?? hit;
+            return hit;
+        }
+
         // One line per active object under each root canvas: its path, then what its enabled
         // components show (text, image, raw image, button, toggle, slider).
         public static List<string> ScreenLines()
