@@ -163,7 +163,8 @@ namespace Tests
         {
             string data = HostRun.NewDataFolder();
             HostRun.Run(data, "wait 8");
-            // The bot's zip is only half on disk, as after an interrupted download.
+            // The bot's zip is only half on disk and nothing is unzipped, as after an interrupted download.
+            Directory.Delete(Internal(data, "prefab", "14004_1"), true);
             string zip = Internal(data, "zip", "14004_bot_1.zip");
             byte[] whole = File.ReadAllBytes(Path.Combine(data, "server", "14004", "14004_bot_1.zip"));
             int half = whole.Length / 2;
