@@ -276,7 +276,7 @@ namespace UnityEngine
         internal GameObject owner;
         // As in the engine, a destroyed component hands back no object: reading it throws.
         public GameObject gameObject => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner;
-        public Transform transform => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner?.transform;
+        public Transform transform => gameObject?.transform;
         public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
         public string tag { get => owner.tag; set => owner.tag = value; }
 
