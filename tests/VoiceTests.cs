@@ -76,7 +76,7 @@ namespace Tests
             // buttons and touch.
             int hidden = At(log, "hide all-----", At(log, "[xyz---unity---VoiceEffect-->] FadeOut", final));
             string screen = log.Substring(At(log, "\nCanvas", hidden));
-            Assert.DoesNotContain("Canvas/VoiceEffect(Clone)", screen);
+            Assert.DoesNotContain("Canvas/VoiceEffect(Clone)/Effect", screen);
             Assert.Contains("UICanvas/ShopBtn", screen);
         }
 
@@ -117,14 +117,16 @@ namespace Tests
             string wav = Wav(data, "three.wav", Words(3));
             string speak = $"mic {wav}\ntap Canvas/VoiceBtn\nwait 2.5\n";
 
-            string log = HostRun.Run(data, "wait 6\n" + speak + "tap Canvas/VoiceEffect(Clone)/Bg\nwait 5\n"
-                + speak + "key back\nwait 5\n" + speak + "pause\nwait 2\nscreen");
+            string log = HostRun.Run(data, "wait 6\n" + speak + "key back\nwait 5\n"
+                + speak + "tap Canvas/VoiceEffect(Clone)/Effect/Bg\nwait 5\n" + speak + "pause\nwait 2\nscreen");
 
             string[] presses = log.Split("=====OnClickRecordBtn====");
             Assert.Equal(4, presses.Length);
-            // The effect's stop and the back key: what was heard is sent with an end packet, the effect
+            // The effect hidden after the first utterance is the one the next presses show again.
+            Assert.Single(Regex.Matches(log, "====InitVoiceEffect====="));
+            // The back key and the effect's stop: what was heard is sent with an end packet, the effect
             // is hidden, the answer's task runs and the avatar goes back to idle.
-            foreach (var (part, how) in new[] { (presses[1], "OnClickStopRecord"), (presses[2], "InterruptASR") })
+            foreach (var (part, how) in new[] { (presses[1], "InterruptASR"), (presses[2], "OnClickStopRecord") })
             {
                 int cancel = At(part, how);
                 int end = At(part, "ForceSendEnd", cancel);
@@ -140,7 +142,7 @@ namespace Tests
             Assert.DoesNotContain("ForceSendEnd", paused);
             At(paused, "clear data111", lost);
             Assert.DoesNotContain("sendRequest seqId", paused.Substring(lost));
-            Assert.DoesNotContain("Canvas/VoiceEffect(Clone)/Text", paused.Substring(lost));
+            Assert.DoesNotContain("Canvas/VoiceEffect(Clone)/Effect/Text", paused.Substring(lost));
         }
 
         [Fact]
