@@ -75,6 +75,7 @@ namespace Tests
             Assert.DoesNotContain("MainCamera/BgEffect", log.Substring(gone));
             Assert.DoesNotContain("Start e:", log);
             Assert.DoesNotContain("is not exist......", log);
+            Assert.DoesNotContain("is not exist ~", log);
         }
 
         [Fact]
@@ -95,6 +96,7 @@ namespace Tests
             int paused = After(log, "\nUICanvas match=1", After(log, "Pause task--->PLAY_CONTENT", shown));
             Assert.DoesNotContain("MainCamera/ActionEffect", log.Substring(paused));
             Assert.DoesNotContain("is not exist......", log);
+            Assert.DoesNotContain("is not exist ~", log);
         }
     }
 }
