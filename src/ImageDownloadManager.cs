@@ -91,6 +91,7 @@ public class ImageDownloadManager
             LogUtils.e(TAG, "not an image: " + url);
             return null;
         }
+        tex.name = Path.GetFileNameWithoutExtension(url);
         return tex;
     }
 

@@ -62,6 +62,8 @@ namespace Tests
             Assert.True(s.Length == 5, log);
             Assert.Equal("toggle=on", Shown(s[0], "UICanvas/StorePanel/TabLayout/giftToggle"));
             Assert.NotNull(Shown(s[0], Gift + "40102/Name"));
+            // Each item's art comes from its bundle in the bot's package: the cell's icon, the preview's detail.
+            Assert.Equal("image=40102_icon", Shown(s[0], Gift + "40102/Icon"));
             // Bought: the server took the price, the cell shows "had", and a tap previews it.
             Assert.Contains("[server] cmd 4006", log);
             Assert.Contains("[host] showToastLong(购买成功)", log);
@@ -69,6 +71,7 @@ namespace Tests
             Assert.NotNull(Shown(s[1], items + "30103/HadGo"));
             Assert.Null(Shown(s[1], items + "30103/ScoreGo"));
             Assert.Equal("text=\"沙发\"", Shown(s[1], "UICanvas/ItemPreviewPanel(Clone)/NameText"));
+            Assert.Equal("image=30103_detail", Shown(s[1], "UICanvas/ItemPreviewPanel(Clone)/IconBg"));
             // Locked by intimacy: the need-intimacy panel with the intimacy needed.
             Assert.NotNull(Shown(s[1], items + "30107/Lock"));
             Assert.Equal("text=\"100\"", Shown(s[2], "UICanvas/NeedIntimacyPanel(Clone)/NumberTxt"));
@@ -151,6 +154,7 @@ namespace Tests
             Assert.Equal("text=\"使用中\"", Shown(s[0], details + "0/UseSwitchBtn/Text"));
             Assert.Equal("text=\"使用\"", Shown(s[0], details + "1/UseSwitchBtn/Text"));
             Assert.Equal("text=\"讲故事\"", Shown(s[0], details + "1/Abilities/Content/0/AbilityName"));
+            Assert.Equal("image=skill_10501", Shown(s[0], details + "1/Abilities/Content/0/AbilityIcon"));
             // Not owned: its price; bought with points; owned: the skill's preview.
             Assert.Equal("text=\"100\"", Shown(s[1], "UICanvas/buyAbilitysPanel(Clone)/Bg/OkBtn/Cost"));
             Assert.Contains("cmd 4006 AvataBuyPropRequest uid=10001 item{propId=50103", log);
