@@ -77,12 +77,13 @@ public class ActiveActionTask : SpeechActionTask
 	}
 
 	/// <summary>
-	/// Only the animation listener is removed here; the exit listener stays subscribed.
+	/// Removes both the animation listener and the exit listener.
 	/// </summary>
 	public override void Abandon (string res)
 	{
 		base.Abandon (res);
 		EventDispatcher.Instance.RemoveListener<string>("on_animation_end", this.OnAnimEnd);
+		EventDispatcher.Instance.RemoveListener ("on_click_exit", this.OnExit);
 		LogUtils.d (TAG, "Abandon and Show scene ui---");
 		EventDispatcher.Instance.Dispatch ("on_hide_scene_ui", false);
 	}
