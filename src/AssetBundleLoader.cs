@@ -24,14 +24,12 @@ public class AssetBundleLoader
     private static Dictionary<string, AssetBundle> mNeedToUnloadAB = new Dictionary<string, AssetBundle>();
 
     /// <summary>
-    /// Keyed by bundle file path, not asset name, so a second clip requested from the same bundle
-    /// returns the first cached clip.
+    /// Keyed by bundle file path and asset name, so each clip in a bundle has its own entry.
     /// </summary>
     private static Dictionary<string, AnimationClip> mAnimClipDic = new Dictionary<string, AnimationClip>();
 
     /// <summary>
-    /// Keyed by bundle file path like the animation cache; one clip per bundle file is ever handed
-    /// out.
+    /// Keyed by bundle file path and asset name like the animation cache.
     /// </summary>
     private static Dictionary<string, AudioClip> mAudioClipDic = new Dictionary<string, AudioClip>();
 
@@ -101,8 +99,8 @@ public class AssetBundleLoader
             "LoadAnimationClipAsync path = " + path + " assetBundleName = " + assetBundleName + " assetName = " +
             assetName);
 
-        // Example: path "/data/ab" and bundle "walk" give "/data/ab/walk", the cache key for both
-        // the bundle and the clip.
+        // Example: path "/data/ab" and bundle "walk" give "/data/ab/walk", the cache key for the
+        // bundle.
         string fileName = path + "/" + assetBundleName;
         // 判断是否有文件 没有则终止协程
         if (!File.Exists(fileName))
@@ -120,8 +118,12 @@ public class AssetBundleLoader
             AssetBundleCreateRequest abcr = AssetBundle.LoadFromFileAsync(fileName);
             yield return abcr;
 
-            // Stored even if the load failed, so a null bundle can sit in the cache under this
-            // key.
+            if (abcr.assetBundle == null)
+            {
+                LogUtils.e(TAG + fileName + " load failed ~");
+                yield break;
+            }
+
             mNeedToUnloadAB[fileName] = abcr.assetBundle;
         }
 
@@ -129,11 +131,11 @@ public class AssetBundleLoader
 
         //加载资源
         AnimationClip ac = null;
-        if (mAnimClipDic.TryGetValue(fileName, out ac) == false)
+        if (mAnimClipDic.TryGetValue(fileName + "|" + assetName, out ac) == false)
         {
             ac = assetBundle.LoadAsset<AnimationClip>(assetName); //获取到你想要的资源
 
-            mAnimClipDic.Add(fileName, ac);
+            mAnimClipDic.Add(fileName + "|" + assetName, ac);
         }
 
 
@@ -180,21 +182,26 @@ public class AssetBundleLoader
                 LogUtils.d("qmz debug Unity Res::AssetBundleLoader LoadAnimationClipSync path = " + path +
                            " assetBundleName = " + assetBundleName);
                 assetBundle = AssetBundle.LoadFromFile(fileName);
+                if (assetBundle == null)
+                {
+                    LogUtils.e(TAG, fileName + " load failed ~");
+                    return ac;
+                }
                 mNeedToUnloadAB[fileName] = assetBundle;
             }
 
             assetBundle = mNeedToUnloadAB[fileName];
 
             //加载资源
-            if (mAnimClipDic.TryGetValue(fileName, out ac) == false)
+            if (mAnimClipDic.TryGetValue(fileName + "|" + assetName, out ac) == false)
             {
                 LogUtils.d("qmz debug Unity Res::AssetBundleLoader LoadAnimationClipSync path = " + path +
                            " assetName = " + assetName);
                 ac = assetBundle.LoadAsset<AnimationClip>(assetName); //获取到你想要的资源
 
                 // A null result from LoadAsset is cached too, so a wrong asset name keeps
-                // returning null for this bundle until UnloadAllAB.
-                mAnimClipDic.Add(fileName, ac);
+                // returning null for this asset until UnloadAllAB.
+                mAnimClipDic.Add(fileName + "|" + assetName, ac);
             }
         }
         catch (Exception e)
@@ -244,6 +251,11 @@ public class AssetBundleLoader
                 LogUtils.d("qmz debug Unity Res::AssetBundleLoader LoadAudioClipSync path = " + path +
                            " assetBundleName = " + assetBundleName);
                 assetBundle = AssetBundle.LoadFromFile(fileName);
+                if (assetBundle == null)
+                {
+                    LogUtils.e(TAG, fileName + " load failed ~");
+                    return ac;
+                }
                 mNeedToUnloadAB[fileName] = assetBundle;
             }
 
@@ -251,13 +263,13 @@ public class AssetBundleLoader
 
             // 加載資源
 
-            if (mAudioClipDic.TryGetValue(fileName, out ac) == false)
+            if (mAudioClipDic.TryGetValue(fileName + "|" + assetName, out ac) == false)
             {
                 LogUtils.d("qmz debug Unity Res::AssetBundleLoader LoadAudioClipSync path = " + path + " assetName = " +
                            assetName);
                 ac = assetBundle.LoadAsset<AudioClip>(assetName); //获取到你想要的资源
 
-                mAudioClipDic.Add(fileName, ac);
+                mAudioClipDic.Add(fileName + "|" + assetName, ac);
             }
 
             // Unity's implicit bool check, which is also false for a destroyed clip.
@@ -317,6 +329,11 @@ public class AssetBundleLoader
             if (mNeedToUnloadAB.TryGetValue(abPath, out assetBundle) == false)
             {
                 assetBundle = AssetBundle.LoadFromFile(abPath);
+                if (assetBundle == null)
+                {
+                    LogUtils.e(TAG + abPath + " load failed ~");
+                    return prefab;
+                }
                 mNeedToUnloadAB[abPath] = assetBundle;
             }
 
@@ -332,9 +349,9 @@ public class AssetBundleLoader
             // The caller receives a new scene instance, not the prefab asset itself.
             prefab = Object.Instantiate(res) as GameObject;
 
-            // Unloads the bundle while it stays in mNeedToUnloadAB, so the next call for this path
-            // finds the unloaded bundle.
+            // Unloads the bundle and drops it from mNeedToUnloadAB, so the next call reloads it.
             assetBundle.Unload(false);
+            mNeedToUnloadAB.Remove(abPath);
         }
         catch (Exception e)
         {
@@ -398,9 +415,8 @@ public class AssetBundleLoader
 
         AssetBundle ab = AssetBundle.LoadFromFile(path + "/" + assetBundleName);
         Material mat = ab.LoadAsset<Material>(assetName);
-        // Unload(true) also destroys assets loaded from this bundle, which includes the returned
-        // material.
-        ab.Unload(true);
+        // Unload(false) keeps the returned material alive after the bundle is closed.
+        ab.Unload(false);
 
         return mat;
     }
