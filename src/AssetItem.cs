@@ -75,7 +75,7 @@ public class AssetItem
     public void StartLoadSync(string abPath, string assetName, Type resType)
     {
         mAssetBundle = AssetBundle.LoadFromFile(abPath);
-        mResGameObjects = mAssetBundle.LoadAllAssets();
+        mResGameObjects = mAssetBundle != null ? mAssetBundle.LoadAllAssets() : new Object[0];
 
         // Listeners run before the method returns, then the bundle is unloaded and the listener
         // lists cleared.
@@ -155,9 +155,12 @@ public class AssetItem
         }
         else
         {
-            // On failure no finish event is sent and isLoadFinish stays false, so listeners wait
-            // with no notice.
+            // On failure listeners are notified with no assets.
             LogUtils.e(TAG, "abPath: " + abPath + ", assetName: " + assetName + " load failed!");
+            mResGameObjects = new Object[0];
+            SendFinishEvent();
+            mAssetBundleCreateRequest = null;
+            mCoroutine = null;
         }
     }
 
@@ -237,6 +240,9 @@ public class AssetItem
             else
             {
                 LogUtils.e(TAG, "LoadSceneAssetBundle-->abPath: " + abPath + ", assetName: " + assetName + " load failed!");
+                m_sceneName = string.Empty;
+                SendSceneFinishEvent();
+                mCoroutine = null;
             }
         }
     }
