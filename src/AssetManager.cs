@@ -110,12 +110,12 @@ public class AssetManager
         string path = abPath + "/" + abName;
 
         AssetItem assetItem;
-        // This looks up bundle path alone, while LoadAsset keys by path plus asset name, so only
-        // entries stored under that exact key are removed.
-        if (mAssetCache.TryGetValue(path, out assetItem))
+        // Uses the same key as LoadAsset: bundle path plus asset name.
+        string pathKey = path + "/" + assetName;
+        if (mAssetCache.TryGetValue(pathKey, out assetItem))
         {
             assetItem.ClearAll();
-            mAssetCache.Remove(path);
+            mAssetCache.Remove(pathKey);
         }
     }
 
