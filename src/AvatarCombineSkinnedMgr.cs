@@ -54,8 +54,8 @@ public class AvatarCombineSkinnedMgr
                 int findJ = 0;
 
                 // Bones are matched by name alone; the first transform with that name wins, and a
-                // bone with no match is skipped, which leaves the bone list shorter than the
-                // mesh's bone indices expect.
+                // bone with no match is bound to the skeleton root so the bone list stays aligned
+                // with the mesh's bone indices.
                 for (findJ = 0; findJ < boneList.Count; findJ++)
                 {
                     if (smr.bones[j].name.Equals(boneList[findJ].name))
@@ -63,6 +63,10 @@ public class AvatarCombineSkinnedMgr
                         bones.Add(boneList[findJ]);
                         break;
                     }
+                }
+                if (findJ == boneList.Count)
+                {
+                    bones.Add(skeleton.transform);
                 }
             }
         }
