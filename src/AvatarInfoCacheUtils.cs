@@ -182,10 +182,10 @@ public class AvatarInfoCacheUtils
                 item.avcVersion = avatarInfo.avcVersion;
                 // Catalog rows for accessories, suits and actions are keyed by bot and avcVersion,
                 // not user, so they are shared across users.
-                if (db.Select<AccessoriesInfo>(new string[] { "botId=" + avatarInfo.botId, "accessoriesPoint='" +
-                    EscapeSql(item.accessoriesPoint) + "'", "avcVersion=" + avatarInfo.avcVersion }) != null)
+                if (db.Select<AccessoriesInfo>(new string[] { "botId=" + avatarInfo.botId, "accessoriesNameAlias='" +
+                    EscapeSql(item.accessoriesNameAlias) + "'", "avcVersion=" + avatarInfo.avcVersion }) != null)
                 {
-                    db.Update(item, new string[] { "botId=" + avatarInfo.botId, "accessoriesPoint='" + EscapeSql(item.accessoriesPoint)
+                    db.Update(item, new string[] { "botId=" + avatarInfo.botId, "accessoriesNameAlias='" + EscapeSql(item.accessoriesNameAlias)
                     + "'", "avcVersion=" + avatarInfo.avcVersion });
                 }
                 else
@@ -252,10 +252,10 @@ public class AvatarInfoCacheUtils
                 // on.
                 effectInfo.effectVer = avatarInfo.avcVersion;
                 if (db.Select<EffectInfo>(new string[] { "botId=" + avatarInfo.botId,"effectVer="+avatarInfo.avcVersion,
-                                            "effectNameAlias='"+EscapeSql(effectInfo.effectName) + "'" }) != null)
+                                            "effectName='"+EscapeSql(effectInfo.effectName) + "'" }) != null)
                 {
                     db.Update(effectInfo, new string[] { "botId=" + avatarInfo.botId, "effectVer="
-                                    + avatarInfo.avcVersion, "effectNameAlias='" + EscapeSql(effectInfo.effectName) + "'" });
+                                    + avatarInfo.avcVersion, "effectName='" + EscapeSql(effectInfo.effectName) + "'" });
                 }
                 else
                 {
@@ -296,8 +296,8 @@ public class AvatarInfoCacheUtils
         }
         LogUtils.d(TAG, "===============GetAvatarInfo start======================");
 
-        // Assigned before the database check, so when the database is not loaded an empty object
-        // is cached and returned on later calls too.
+        // Assigned before the database check; when the database is not loaded an empty object
+        // is returned but not kept in the cache.
         avatarInfo = new AvatarInfo();
         avatarInfo.botId = botId;
         avatarInfo.uId = uId;
@@ -306,7 +306,9 @@ public class AvatarInfoCacheUtils
         if (db == null)
         {
             LogUtils.e(TAG, "GetAvatarInfo called before db is loaded. will not get the data!");
-            return avatarInfo;
+            var emptyInfo = avatarInfo;
+            avatarInfo = null;
+            return emptyInfo;
         }
         //默认服饰信息
         avatarInfo.defaultSuitInfo = db.Select<AvatarSuitInfo>(new string[] { "botId=" + botId, "uId='" + EscapeSql(uId) + "'" });
@@ -425,7 +427,7 @@ public class AvatarInfoCacheUtils
                 {
                     uId = uId,
                     botId = botId
-                }, new string[0]);
+                }, new string[] { "uId='" + EscapeSql(uId) + "'" });
             }
             else
             {
