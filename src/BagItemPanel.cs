@@ -72,7 +72,8 @@ public class BagItem : MonoBehaviour {
             if (item == null || m_item == null) {
                 return;
             }
-            if (Int32.Parse(m_item.type) == 6 || Int32.Parse(m_item.type) == 7) {
+            if ((Int32.Parse(m_item.type) == 6 || Int32.Parse(m_item.type) == 7)
+                && Int32.Parse(item.type) == Int32.Parse(m_item.type)) {
                 m_selectedImg.gameObject.SetActive(item.itemId == m_item.itemId);
                 m_using.gameObject.SetActive(item.itemId == m_item.itemId);
             }
