@@ -39,6 +39,7 @@ public class BotResDownloadManager : Singleton<BotResDownloadManager>
                     // Stops active requests before starting a fresh Download coroutine, so two
                     // loops never fetch the same files.
                     StopAllDownload();
+                    StopAllCoroutines();
                     #region debug
                     LogUtils.d(TAG, "wifi---" + mDownloadDic.Count + "----" + isAllTaskCompleted);
                     #endregion
@@ -127,6 +128,7 @@ public class BotResDownloadManager : Singleton<BotResDownloadManager>
             for (int index = mNeedToRemoveKeys.Count - 1; index >= 0; index--)
             {
                 var key = mNeedToRemoveKeys[index];
+                mNeedToRemoveKeys.RemoveAt(index);
                 if (mDownloadDic.ContainsKey(key))
                 {
                     mDownloadDic.Remove(key);
@@ -214,6 +216,9 @@ public class BotResDownloadManager : Singleton<BotResDownloadManager>
     {
         // Starting a download replaces any queue still pending, so only one character is queued at
         // a time.
+        StopAllDownload();
+        StopAllCoroutines();
+        isAllTaskCompleted = true;
         mDownloadDic.Clear();
         foreach (var item in botResInfos.infos)
         {
@@ -232,8 +237,7 @@ public class BotResDownloadManager : Singleton<BotResDownloadManager>
         m_is4GFirst = is4G;
         isPause = false;
 
-        // A new loop starts only when none is running; otherwise the running loop picks up the new
-        // queue.
+        // Any running loop was stopped above, so a new loop starts for the new queue.
         if (isAllTaskCompleted)
         {
             isAllTaskCompleted = false;

@@ -60,6 +60,11 @@ namespace Tests
             int sceneLoading = log.IndexOf("Canvas/LoadingPanel/ProgressBarTxt text=\"正在加载资源，此过程不耗费流量\"");
             Assert.True(log.IndexOf(PackageGet) >= 0 && progress > log.IndexOf(PackageGet), log);
             Assert.True(sceneLoading < 0 || progress < sceneLoading, log);
+            // One download loop: the next package is asked for only once the one before it is done.
+            int wifi = log.IndexOf("BotResDownloadManager ] wifi---");
+            int firstDone = log.IndexOf("BotResDownloadManager ] finish one:", wifi);
+            Assert.True(wifi >= 0 && firstDone > wifi, log);
+            Assert.Single(Regex.Matches(log.Substring(wifi, firstDone - wifi), "StartDownload url ="));
             foreach (string kind in new[] { "bot", "scene", "ui", "props" })
                 Assert.True(File.Exists(Internal(data, "zip", "14004_" + kind + "_1.zip")), kind);
             string unzipped = Internal(data, "prefab", "14004_1");
