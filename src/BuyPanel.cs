@@ -253,6 +253,10 @@ public class BuyPanel : MonoBehaviour, IKeventProcessor
         else
         {
             Destroy(gameObject);
+            if (m_canTouchWhenQuit)
+            {
+                EventDispatcher.Instance.Dispatch("on_hide_touch", false);
+            }
         }
     }
 

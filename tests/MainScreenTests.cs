@@ -180,6 +180,7 @@ namespace Tests
                 + "tap UICanvas/GuidePanel/PanelFour\nwait 0.4\nscreen\ntap UICanvas/HistoryFirstTimeScorePanel(Clone)/ConfirmBtn\nwait 0.3\n"
                 + "tap UICanvas/ScoreArea/AddScoreBtn\nwait 1.3\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/IntimacyArea\nwait 0.3\nscreen\nkey back\nwait 0.3\n"
+                + "tap UICanvas/IntimacyArea\nwait 0.3\ntap UICanvas/GetIntimacyPanel(Clone)/CancelBtn\nwait 0.3\n"
                 + "tap UICanvas/ShopBtn\nwait 0.8\ntap " + Gift + "40102\nwait 0.6\nkey back\nwait 0.3\nscreen\nkey back\nwait 0.3\nscreen");
 
             string[] s = Screens(log);
@@ -196,6 +197,9 @@ namespace Tests
             Assert.Null(Shown(s[2], "UICanvas/GetScorePanel(Clone)/OkBtn"));
             Assert.Null(Shown(s[3], "UICanvas/GetScorePanel(Clone)"));
             Assert.NotNull(Shown(s[3], "UICanvas/GetIntimacyPanel(Clone)"));
+            // Its cancel button gives the touch back, as the back key does.
+            int cancelled = log.LastIndexOf("loadResouceLocal gameObject = GetIntimacyPanel(Clone)");
+            Assert.Contains("set touch-->True", log.Substring(cancelled, log.IndexOf("buypanel OnDisable", cancelled) - cancelled));
             // Back closes the buy popup over the shop, then the shop.
             Assert.Null(Shown(s[4], "UICanvas/BuyPanel(Clone)"));
             Assert.NotNull(Shown(s[4], "UICanvas/StorePanel"));
