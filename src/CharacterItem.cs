@@ -355,9 +355,10 @@ public class CharacterItem : MonoBehaviour
 
     void OnDisable()
     {
-        // The complete handlers stay registered across disable and enable, so each enable adds
-        // them again.
+        // Every listener added in OnEnable is removed here, so each enable adds them only once.
         EventDispatcher.Instance.RemoveListener<ResInfo, float>("on_res_progress", OnResInfoProgress);
+        EventDispatcher.Instance.RemoveListener<ResInfo, string>("on_res_complete", OnResInfoComplete);
+        EventDispatcher.Instance.RemoveListener<BotResInfos>("on_character_complete", OnBotResInfosComplete);
         EventDispatcher.Instance.RemoveListener("stop_download", OnStopDonload);
         EventDispatcher.Instance.RemoveListener("update_botId", OnUpdateBotId);
     }
@@ -370,8 +371,8 @@ public class CharacterItem : MonoBehaviour
     {
         // Event handlers may run off the main thread, so all UI changes are queued onto it.
         Loom.QueueOnMainThread(()=>{
-            // mNeedToDownloadSize is never reset here, so each rebuild adds on top of the total
-            // from InitItem.
+            // mNeedToDownloadSize is reset before the sizes are summed, so each rebuild starts
+            // from zero.
             if (mCurrentBotResInfos.infos.Count == 0)
             {
                 SetGoState(m_notOpenFlag.gameObject);
@@ -387,6 +388,7 @@ public class CharacterItem : MonoBehaviour
             }
 
             SetGoState(m_DownloadBtn.gameObject);
+            mNeedToDownloadSize = 0f;
 
             BotResInfos resInfosLocal = BotResourceInfoCacheUtil.GetInstance().GetResInfos(mCurrentBotResInfos.botId, mCurrentBotResInfos.botConf.botAvaCfgVersion);
             foreach (var item in mCurrentBotResInfos.infos)
