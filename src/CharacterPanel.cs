@@ -98,6 +98,7 @@ public class CharacterPanel : MonoBehaviour, INetWorkCallback
     private void OnStartUnityByClick()
     {
         LogUtils.d(TAG, "=====OnStartUnityByClick============OnSendRequestAndInitEvent======");
+        OnClear();
         OnSendRequestAndInitEvent();
     }
 
@@ -317,6 +318,7 @@ public class CharacterPanel : MonoBehaviour, INetWorkCallback
     void OnDestroy()
     {
         LogUtils.d(TAG, "===OnDestroy==");
+        EventDispatcher.Instance.RemoveListener("on_start_unity_by_click", OnStartUnityByClick);
         OnClear();
     }
 
@@ -353,8 +355,8 @@ public class CharacterPanel : MonoBehaviour, INetWorkCallback
                 cItem.InitItem(mBotResInfos[i], GetBotPicPath(mBotResInfos[i].botId));
             }
         }
-        // The last chosen robot gets the focus if it is still owned; otherwise the first item
-        // does, which throws when the list is empty.
+        // The last chosen robot gets the focus if it is still owned and listed; otherwise the
+        // first item does, if there is one.
         int curBotId = AvatarInfoCacheUtils.GetInstance().GetCurBotId(UInfoUtils.GetUid());
 
         if (curBotId > 0 && UInfoUtils.IsMyRobots(curBotId))
@@ -363,7 +365,15 @@ public class CharacterPanel : MonoBehaviour, INetWorkCallback
         }
         else
         {
+            if (mGoList.Count == 0)
+            {
+                return;
+            }
             mCurGo = mGoList[0];    //  默认第一个
+        }
+        if (mCurGo == null)
+        {
+            return;
         }
 
         StartCoroutine(SetCenter());
@@ -498,6 +508,15 @@ public class CharacterPanel : MonoBehaviour, INetWorkCallback
             {
                 LogUtils.d(TAG, "-----------Go to Scene-----------");
                 BotResInfos bri = this.GetMyActivedRobot(botId);
+                if (bri == null)
+                {
+                    Loom.QueueOnMainThread(() =>
+                    {
+                        LoadCharacterItem();
+                    });
+                    return;
+                }
+                mNeedToDownloadSize = 0;
 
                 // The locally cached infos for the same config version are compared against the
                 // remote ones below.
