@@ -149,6 +149,7 @@ public class CompositePlayer:MonoBehaviour {
 			}else{
 				LogUtils.i(TAG, "TYPE_TTS_MUSIC_MIX--tts is mp3-----");
                 mediaPlayer.PlayTTSMp3(urlInfo.tts.url);
+                mCurrentState.isTtsComplete = true;
             }
             mediaPlayer.DelayPlay(urlInfo.music);
 			// Music under speech is ducked to 30%; music-only cards play at full volume.
