@@ -12,7 +12,7 @@ class HttpUtils
 		for (var i = 0; i < array.Length; ++i)
 		{
 			// Every byte is escaped, letters included: "a" becomes "%61".
-			stringBuilder.Append("%" + Convert.ToString(array[i], 16));
+			stringBuilder.Append("%" + Convert.ToString(array[i], 16).PadLeft(2, '0'));
 		}
 		return stringBuilder.ToString();
 	}
