@@ -1196,8 +1196,10 @@ public class InitScene : MonoBehaviour {
                 PlayerPrefs.SetString("sceneId", sceneIdForWallPaper);
                 PlayerPrefs.SetString("effectId", effectIdForWallPaper);
                 if (sceneIdForWallPaper != sceneIdFromPP) {
-                    GameObject.DestroyImmediate(m_unloadGameObject[0]);
-                    m_unloadGameObject.Clear();
+                    if (m_unloadGameObject.Count > 0) {
+                        GameObject.DestroyImmediate(m_unloadGameObject[0]);
+                        m_unloadGameObject.Clear();
+                    }
                     AssetManager.Instance.LoadAsset(sceneIdForWallPaper, sceneIdForWallPaper,
                     ResourceUtils.GetResPathStr(botIdForWallPaper, wallpaperInfo.avcVersion), typeof(GameObject),
                     (obj) => {
