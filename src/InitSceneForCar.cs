@@ -160,6 +160,10 @@ public class InitSceneForCar : MonoBehaviour
         if (!UniConfig.NEED_TO_SEND_REQ)
         {
             ReportClick();
+            if (!pauseStatus)
+            {
+                BridgeUtils.SetOutterMainfFrameVisble(true);
+            }
             return;
         }
         if (pauseStatus){

@@ -84,7 +84,7 @@ namespace Tests
             string data = HostRun.NewDataFolder();
             File.WriteAllText(Path.Combine(data, "host.settings"), "IsBuildForCar=true\n");
             string log = HostRun.Run(data, "wait 8\njava ASRManagerProxy startRecognize 播放新闻\nwait 2\nscreen\n"
-                + "java ASRManagerProxy startRecognize 暂停\nwait 1\nscreen");
+                + "java ASRManagerProxy startRecognize 暂停\nwait 1\nscreen\npause\nwait 0.5\nresume\nwait 1");
 
             // The backend has no resources for the car bot: plan B, then plan C from StreamingAssets, and the avatar shows.
             int planC = After(log, "UniAvataResourceResponse返回不成功！！！1", 0);
@@ -95,6 +95,8 @@ namespace Tests
             int shown = After(log, "\nMainCamera/ActionEffect spine=xinwenlianbo", After(log, "Start task--->PLAY_CONTENT", avatar));
             int paused = After(log, "\nUICanvas match=1", After(log, "Pause task--->PLAY_CONTENT", shown));
             Assert.DoesNotContain("MainCamera/ActionEffect", log.Substring(paused));
+            // Back from the background, the host's frame around the avatar shows again.
+            After(log, "SetOutterMainfFrameVisble = True", After(log, "InitSceneForCar ] Application is on focus", paused));
             Assert.DoesNotContain("is not exist......", log);
             Assert.DoesNotContain("is not exist ~", log);
         }
