@@ -43,7 +43,7 @@ public class ItemInfo : IComparable<ItemInfo>
     }
 
 	/// <summary>
-	/// Never returns 0, so equal orders compare as -1 both ways and sort order between them is not
+	/// Returns 0 for equal orders; sort order between them is not
 	/// stable.
 	/// </summary>
 	public int CompareTo (ItemInfo other)
@@ -54,7 +54,7 @@ public class ItemInfo : IComparable<ItemInfo>
 		} 
 		else 
 		{
-			return -1;
+			return order < other.order ? -1 : 0;
 		}
 	}
 }
