@@ -22,6 +22,7 @@ public class ItemInfoCacheUtils
     private static String mDbFullPath = String.Empty;
 
     private Dictionary<int, List<ItemInfo>> m_itemDic = new Dictionary<int, List<ItemInfo>>();
+    private Dictionary<int, int> m_itemDicBotId = new Dictionary<int, int>();
     private Dictionary<int, Dictionary<int, ItemInfo>> m_allBotItemDic = new Dictionary<int, Dictionary<int, ItemInfo>>();
 
     private ItemInfoCacheUtils()
@@ -197,6 +198,7 @@ public class ItemInfoCacheUtils
     public void ClearItemCache()
     {
         m_itemDic.Clear();
+        m_itemDicBotId.Clear();
 
         m_allBotItemDic.Clear();
     }
@@ -208,7 +210,8 @@ public class ItemInfoCacheUtils
     public List<ItemInfo> GetItemInfosByType(int belongToBotId, int type)
     {
         List<ItemInfo> cache = null;
-        if (m_itemDic.TryGetValue(type, out cache))
+        int cachedBotId;
+        if (m_itemDic.TryGetValue(type, out cache) && m_itemDicBotId.TryGetValue(type, out cachedBotId) && cachedBotId == belongToBotId)
         {
             return cache;
         }
@@ -218,6 +221,7 @@ public class ItemInfoCacheUtils
         {
             List<ItemInfo> itemInfos = dbHandler.List<ItemInfo>("type=" + type, "belongToBotId=" + belongToBotId);
             m_itemDic[type] = itemInfos;
+            m_itemDicBotId[type] = belongToBotId;
             return m_itemDic[type];
         }
         else
