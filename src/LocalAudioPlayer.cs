@@ -15,6 +15,8 @@ public class LocalAudioPlayer : Singleton<LocalAudioPlayer>
 
     private AudioSource m_as;
 
+    private int m_playId;
+
     private LocalAudioPlayer()
     {
        
@@ -54,18 +56,22 @@ public class LocalAudioPlayer : Singleton<LocalAudioPlayer>
 
     IEnumerator StartPlay(AudioClip clip, OnAudioComplete callback)
     {
+        int playId = ++m_playId;
         m_as.mute = false;
         m_as.loop = false;
         m_as.Play();
         // Waits the clip length plus 0.1 s so the callback comes after playback ends. A second
-        // Play call before that resets the clip, and the earlier coroutine then stops the newer
-        // clip.
+        // Play call before that resets the clip, and the earlier coroutine then leaves the newer
+        // clip playing.
         yield return AssetItemCoroutineUtils.GetWaitForSeconds(clip.length+0.1f);
         if (callback != null)
             callback(clip);
 
-        LogUtils.i(TAG,"play local mp3 finish and unload");
-        Stop();
+        if (playId == m_playId)
+        {
+            LogUtils.i(TAG,"play local mp3 finish and unload");
+            Stop();
+        }
     }
 
     public void Stop()

@@ -286,6 +286,10 @@ public class MediaPlayer : MonoBehaviour {
     {
         LogUtils.d(TAG, "PlayTTSMp3-->" + url);
         UniConfig.CanGoToLongIdle(false, "MediaPlayerPlayTTSMp3");
+        if (m_coroutine != null)
+        {
+            StopCoroutine(m_coroutine);
+        }
         m_coroutine = LoadMusicFromUrl(url);
         StartCoroutine(m_coroutine);
     }
