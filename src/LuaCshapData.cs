@@ -307,8 +307,8 @@ public class LuaCshapData
 		//触发事件的方法
 		public void TriggerEvent()
 		{
-			// Throws NullReferenceException when no handler is subscribed.
-			Events();
+			// Does nothing when no handler is subscribed.
+			Events?.Invoke();
 		}
 		
 		public EventAction action1;  // 变量赋予的方法不能修改自定义事件
