@@ -186,8 +186,8 @@ namespace Manager.TouchManager
         /// </summary>
         void ProcessMouseEvent()
         {
-            // Order within a frame is Ended, then Moved, then Began. On a click frame the button
-            // is held, so Moved is also sent right after Began.
+            // Order within a frame is Ended, then Moved, then Began. On a click frame only Began
+            // is sent; Moved starts from the next frame the button is held.
             if (Input.GetMouseButtonUp(0))
             {
                 Touch[] ts = new Touch[1];
@@ -212,9 +212,9 @@ namespace Manager.TouchManager
                 }
             }
 
-            // Sent every frame the button is held, including the press frame, even when the cursor
+            // Sent every frame the button is held after the press frame, even when the cursor
             // has not moved.
-            if (Input.GetMouseButton(0))
+            if (Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0))
             {
                 Touch[] ts = new Touch[1];
                 ts[0] = new Touch();
