@@ -112,7 +112,7 @@ public class MediaPlayer : MonoBehaviour {
     public void SetAudioList(List<Voice> musicVoiceList)
     {
         if (musicVoiceList != null) {
-            audioList = musicVoiceList;
+            audioList = new List<Voice>(musicVoiceList);
             mAudioIndex = 0;
         }
     }
@@ -258,10 +258,12 @@ public class MediaPlayer : MonoBehaviour {
         // becomes 1 second.
         yield return AssetItemCoroutineUtils.GetWaitForSeconds(voice.delayTime / 1000);
         LogUtils.i(TAG, "end delay----");
-        // The playlist is replaced by this single voice, dropping any earlier list.
-        audioList.Clear();
-        mAudioIndex = 0;
-        audioList.Add(voice);
+        // Unless it is already the current track, the playlist is replaced by this single voice, dropping any earlier list.
+        if (mAudioIndex >= audioList.Count || audioList[mAudioIndex] != voice) {
+            audioList.Clear();
+            mAudioIndex = 0;
+            audioList.Add(voice);
+        }
         yield return AssetItemCoroutineUtils.endOfFrame;
         // Playback starts only if nothing is playing by the end of the frame after the delay.
         if (!IsPlaying() && audioList.Count > 0) {
