@@ -8,7 +8,7 @@ using UnityEngine;
 public class MirrorFlipCamera : MonoBehaviour {
 	private Camera camera;
 
-	private bool flipHorizontal;
+	[SerializeField] private bool flipHorizontal;
 
 	void Awake() {
 		camera = GetComponent<Camera>();
