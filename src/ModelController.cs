@@ -476,12 +476,11 @@ public class ModelController : MonoBehaviour
         for (int i = 0; i < itemCount; i ++) {
             var ac_cc = GetAnimationClip(animationList[i]);
             if (ac_cc != null) {
-                count ++;
-
                 if (LogUtils.EnableLog) {
-                LogUtils.d("change From " + listClipName[i] + " to " + animationList[i]);
+                LogUtils.d("change From " + listClipName[count] + " to " + animationList[i]);
                 }
-                animatorOverrideController[listClipName[i]] = ac_cc;
+                animatorOverrideController[listClipName[count]] = ac_cc;
+                count ++;
             }
         }
 
@@ -521,11 +520,11 @@ public class ModelController : MonoBehaviour
         for (int i = continueCount; i < length; i ++) {
             var ac_cc = GetAnimationClip(animationList[i - continueCount]);
             if (ac_cc != null) {
-                count ++;
                 if (LogUtils.EnableLog) {
-                LogUtils.d("change From " + listClipName[i] + " to " + ac_cc.name);
+                LogUtils.d("change From " + listClipName[count] + " to " + ac_cc.name);
                 }
-                animatorOverrideController[listClipName[i]] = ac_cc;
+                animatorOverrideController[listClipName[count]] = ac_cc;
+                count ++;
             }
         }
 

@@ -1143,12 +1143,12 @@ namespace ModelAnimation
                 AnimationClip nextAc = GetAnimationClip(animationList[i]);
                 if (nextAc != null)
                 {
-                    j++;
                     if (LogUtils.EnableLog)
                     {
-                        LogUtils.d(TAG, "22change From " + listClipName[i] + " to " + animationList[i]);
+                        LogUtils.d(TAG, "22change From " + listClipName[j] + " to " + animationList[i]);
                     }
-                    animatorOverrideController[listClipName[i]] = nextAc;
+                    animatorOverrideController[listClipName[j]] = nextAc;
+                    j++;
                 }
             }
             animator.SetBool(PARAM_AUTO_GO_TO_IDLE, !isLastLoop);
@@ -1202,12 +1202,12 @@ namespace ModelAnimation
                 AnimationClip nextAc = GetAnimationClip(animationList[i - continueCount]);
                 if (nextAc != null)
                 {
-                    j++;
                     if (LogUtils.EnableLog)
                     {
-                        LogUtils.d(TAG, "33change From " + listClipName[i] + " to " + nextAc.name);
+                        LogUtils.d(TAG, "33change From " + listClipName[j] + " to " + nextAc.name);
                     }
-                    animatorOverrideController[listClipName[i]] = nextAc;
+                    animatorOverrideController[listClipName[j]] = nextAc;
+                    j++;
                 }
             }
             animator.SetBool(PARAM_AUTO_GO_TO_IDLE, !isLastLoop);
@@ -1707,7 +1707,7 @@ namespace ModelAnimation
             mStopwatch.Stop();
             LogUtils.d(TAG, " load animclip-->" + acName + " time--->" + mStopwatch.ElapsedMilliseconds);
             mStopwatch.Reset();
-            if (audioClip != null)
+            if (audioClip != null && !mAudioClipDic.ContainsKey(audioClip.name))
             {
                 mp3List.Add(audioClip);
             }
