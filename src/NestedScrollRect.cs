@@ -72,7 +72,7 @@ public class NestedScrollRect : MonoBehaviour,
         }
 
 		// If the swipe direction is mostly vertical (cosine with up or down above 0.5, within
-		// about 60 degrees), the end event is not forwarded. The threshold is then raised to that
+		// about 60 degrees), the end event goes only to the other ScrollRect. The threshold is then raised to that
 		// cosine until the next drag resets it.
 		Vector2 vec = eventData.position - mDirectionSwipe;
 
@@ -80,6 +80,7 @@ public class NestedScrollRect : MonoBehaviour,
 		if (dot > mSwipeMagnitude)
 		{
 			mSwipeMagnitude = dot;
+			anotherScrollRect.OnEndDrag(eventData);
 			return;
 		}
 		else
@@ -88,6 +89,7 @@ public class NestedScrollRect : MonoBehaviour,
 			if (dot > mSwipeMagnitude)
 			{
 				mSwipeMagnitude = dot;
+				anotherScrollRect.OnEndDrag(eventData);
 				return;
 			}
 			else
