@@ -26,6 +26,7 @@ public class OpusTest : MonoBehaviour
 
     List<float> testPcmBuffer = new List<float>();   //source
     List<float> pcmBuffer = new List<float>();
+    private readonly object pcmLock = new object();
      private List<byte> rawData = new List<byte>();
     // Use this for initialization
     void Start()
@@ -49,8 +50,8 @@ public class OpusTest : MonoBehaviour
         // use this one.
         packageSize = frameSizePerChannel * (int)opusChannels;
 
-        // Streamed two-second mono clip; Unity pulls samples from OnAudioRead while it plays.
-        AudioClip myClip = AudioClip.Create("MySinusoid", samplerate * 2, 1, samplerate, true, OnAudioRead, OnAudioSetPosition);
+        // Streamed two-second clip matching the decoder output; Unity pulls samples from OnAudioRead while it plays.
+        AudioClip myClip = AudioClip.Create("MySinusoid", (int)opusSamplingRate * 2, (int)opusChannels, (int)opusSamplingRate, true, OnAudioRead, OnAudioSetPosition);
         AudioSource source = GameObject.Find("Audio").GetComponent<AudioSource>();
         source.clip = myClip;
         source.loop = true;
@@ -97,13 +98,19 @@ public class OpusTest : MonoBehaviour
     void OnEncodeDataReceive(byte[] encodedData)
     {
         LogUtils.d("OnEncodeDataReceive: add to decodeBuffer " + encodedData.Length);
-        pcmBuffer.AddRange(decoder.DecodePacketFloat(encodedData));
+        float[] decoded = decoder.DecodePacketFloat(encodedData);
+        lock (pcmLock)
+        {
+            pcmBuffer.AddRange(decoded);
+        }
     } 
     void OnAudioRead(float[] data){
 
         Debug.LogWarning("OnAudioRead: " + data.Length);
         
         // Hands out as many decoded samples as are buffered, up to the requested length.
+        lock (pcmLock)
+        {
         int dataCnt = Mathf.Min(data.Length, pcmBuffer.Count);
         if(dataCnt > 0){
             float[] fetchArr = pcmBuffer.GetRange(0, dataCnt).ToArray();
@@ -114,6 +121,7 @@ public class OpusTest : MonoBehaviour
             for(int i = dataCnt; i < data.Length; i++){
                 data[i] = 0f;
             };
+        }
         }
     }
     void OnAudioSetPosition(int newPosition){
