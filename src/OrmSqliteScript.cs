@@ -69,8 +69,8 @@ public class OrmSqliteScript
     public void SyncLoadDb(string dbPath)
     {
         LogUtils.i(TAG, "-SyncLoadDb---" + IsLoadingFinished + "-----" + IsLoading);
-        // Loads only once; after a failure IsLoading stays true, so later calls neither retry nor
-        // finish, and waiting coroutines wait forever.
+        // Loads only once; after a failure IsLoading is reset, so waiting coroutines stop waiting
+        // and a later call tries again.
         if (!IsLoadingFinished && !IsLoading)
         {
             TimeSpan cha = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0));
@@ -107,6 +107,7 @@ public class OrmSqliteScript
                 {
                     m_DbConnection.Close();
                 }
+                IsLoading = false;
                 LogUtils.i(TAG, "LoadDb >> exception. e:" + e.Message);
             }
             cha = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0));
