@@ -42,7 +42,8 @@ public class PostEffectBSC : PoseEffectBehaviour
             postMaterial.hideFlags = HideFlags.HideAndDontSave;
         }
         // The mask texture is bound only once, so swapping maskTex later has no effect.
-        postMaterial.SetTexture("_MaskTex", maskTex);
+        if (postMaterial != null)
+            postMaterial.SetTexture("_MaskTex", maskTex);
     }
 
     /// <summary>
@@ -50,6 +51,8 @@ public class PostEffectBSC : PoseEffectBehaviour
     /// </summary>
     void Update()
     {
+        if (postMaterial == null)
+            return;
         postMaterial.SetFloat("_Contrast", contrast);
         postMaterial.SetFloat("_Brightness", brightness);
         postMaterial.SetFloat("_Saturation", saturation);
@@ -64,6 +67,9 @@ public class PostEffectBSC : PoseEffectBehaviour
     /// <param name="targetTexture"></param>
     public override void RenderImage(RenderTexture sourceTexture, RenderTexture targetTexture)
     {
-        Graphics.Blit(sourceTexture, targetTexture, postMaterial);
+        if (postMaterial == null)
+            Graphics.Blit(sourceTexture, targetTexture);
+        else
+            Graphics.Blit(sourceTexture, targetTexture, postMaterial);
     }
 }

@@ -14,6 +14,9 @@ public class PostEffectDefault : PostEffectBase
 
     public override void RenderImage(RenderTexture sourceTexture, RenderTexture targetTexture)
     {
-        Graphics.Blit(sourceTexture, targetTexture, postMaterial);
+        if (postMaterial == null)
+            Graphics.Blit(sourceTexture, targetTexture);
+        else
+            Graphics.Blit(sourceTexture, targetTexture, postMaterial);
     }
 }
