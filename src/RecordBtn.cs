@@ -375,6 +375,7 @@ public class RecordBtn : MonoBehaviour, IKeventProcessor
 
         BeconReport("press_to_talk");
 
+        StopAllCoroutines();
         // Set before any task is submitted or ASR is started. Every end path (finish, fail,
         // timeouts, stop, interrupt, pause) resets it.
         mIsRecording = true;
