@@ -91,6 +91,7 @@ public class ResLoading : MonoBehaviour {
         {
             resInfo.filePath = resPath;
             resInfo.resLocalState = (int) UniAvataResLocalState.UAVATA_RESLOCALSTATE_SUCC; //本地下载完成态，但是否完整，待运行检查
+            BotResourceInfoCacheUtil.GetInstance().SaveResInfo(resInfo);
             // Only types with a handler get their config parsed. Any non-zero result marks the
             // whole bot package as broken.
             if (this.compleDelegatePer.ContainsKey((UniAvataResourceType)resInfo.resType))
