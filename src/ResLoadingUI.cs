@@ -373,7 +373,10 @@ public class ResLoadingUI : MonoBehaviour
             if (mBotResInfos.infos.TryGetValue(Convert.ToInt32(info.Key), out var resInfo))
             {
                 LogUtils.d("kpw debug Unity Res::ResLoadingUI " + " url-->" + resInfo.resUrl);
-                mDownloadLinksList.Add(resInfo.resUrl);
+                if (!mDownloadLinksList.Contains(resInfo.resUrl))
+                {
+                    mDownloadLinksList.Add(resInfo.resUrl);
+                }
             }
         }
         // Waits until every download has completed or the work has been abandoned. isBroken is
@@ -532,7 +535,7 @@ public class ResLoadingUI : MonoBehaviour
         {
             canvasBG = (GameObject)ResourceUtils.loadResouceLocal("LoadingBG", string.Empty, "GameObject");
         }
-        else
+        else if (!canvasBG.scene.IsValid())
         {
             canvasBG = GameObject.Instantiate(canvasBG);
         }
@@ -541,7 +544,7 @@ public class ResLoadingUI : MonoBehaviour
         {
             canvasFG = (GameObject)ResourceUtils.loadResouceLocal("LoadingFG", string.Empty, "GameObject");
         }
-        else
+        else if (!canvasFG.scene.IsValid())
         {
             canvasFG = GameObject.Instantiate(canvasFG);
         }
@@ -590,7 +593,7 @@ public class ResLoadingUI : MonoBehaviour
         // flow again from the start.
         foreach (var info in progressPer)
         {
-            if (mBotResInfos.infos.TryGetValue(Convert.ToInt32(info.Key), out var resInfo))
+            if (mBotResInfos.infos.TryGetValue(Convert.ToInt32(info.Key), out var resInfo) && !mDownloadLinksList.Contains(resInfo.resUrl))
             {
                 mDownloadLinksList.Add(resInfo.resUrl);
             }
@@ -1031,6 +1034,9 @@ public class ResLoadingUI : MonoBehaviour
     /// </summary>
     IEnumerator CheckNetworkAndDownload()
     {
+        isCompleted = false;
+        mCompleteLinksList.Clear();
+        mBotResInfos.isBroken = false;
         while (!isCompleted)//如果没有下载完成
         {
             LogUtils.d("kpw debug Unity Res::ResLoadingUI " + "check network!");
@@ -1118,11 +1124,12 @@ public class ResLoadingUI : MonoBehaviour
 
             var path = downloadHandler.DirectoryPath + "/" + downloadHandler.FileName;
             // A zip that already exists on disk is treated as downloaded and handled right away
-            // through OnComplete. The request is still registered and sent afterwards.
+            // through OnComplete. No request is sent for it.
             if (File.Exists(path))
             {
                 LogUtils.e(TAG + downloadHandler.FileName + " 文件已存在！！path:" + path);
                 OnComplete(url, path);
+                continue;
             }
 
             downloadHandler.RegisteCompleteBack(OnComplete);

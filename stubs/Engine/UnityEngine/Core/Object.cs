@@ -117,6 +117,7 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
+        public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.SceneOf(this);
         public bool activeSelf => activeFlag;
         /// <summary>The engine's older name: reads activeInHierarchy, sets the object's own flag.</summary>
         public bool active { get => activeInHierarchy; set => SetActive(value); }

@@ -290,6 +290,7 @@ namespace UnityEngine.SceneManagement
         SceneManager.Loaded Data => SceneManager.Get(handle);
         public string name => Data?.name;
         public bool isLoaded => Data?.loaded == true;
+        public bool IsValid() => handle != 0;
         public GameObject[] GetRootGameObjects() => SceneManager.RootsOf(handle);
 
         public bool Equals(Scene other) => handle == other.handle;
@@ -325,6 +326,13 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => scenes.Count;
         public static Scene GetSceneAt(int index) => new Scene(scenes[index].handle);
         public static Scene GetActiveScene() => scenes.Count > 0 ? new Scene(scenes[0].handle) : default;
+        // A prefab asset is in no scene; a run-time root belongs to the active scene unless a loaded scene holds it.
+        internal static Scene SceneOf(GameObject go)
+        {
+            if (go.isAsset) return default;
+            Loaded s = scenes.FirstOrDefault(x => x.roots.Contains(go.transform.root.gameObject));
+            return s != null ? new Scene(s.handle) : GetActiveScene();
+        }
 
         // The active scene also owns every root made at run time that no other scene holds.
         internal static GameObject[] RootsOf(int handle)
