@@ -70,7 +70,7 @@ public class ResourceUtils
     public static object LoadResourceFromAb(string resName, string abName, string pathName = "", string type = TYPE_GAMEOBJECT)
     {
         LogUtils.d("xyz debug Unity Res::ResourceUtils LoadResourceFromAb path = " + pathName + " resName = " + resName + " abName = " + abName);
-        object result = resName;
+        object result = null;
         try
         {
             // The GameObject loader takes resName before abName, while every other loader takes
