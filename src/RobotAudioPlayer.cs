@@ -66,12 +66,12 @@ public class RobotAudioPlayer : MonoBehaviour
         mAudioSource.volume = 0.7f;
         mAudioSource.loop = false;
         AudioClip audioClip;
-        // Clips are cached by name. A later clip with an already cached name plays the first
-        // cached clip, not the new one.
-        if (!mAudioClipDic.TryGetValue(ac.name, out audioClip))
+        // Clips are cached by name. A later clip with an already cached name replaces the
+        // cached clip and is the one played.
+        if (!mAudioClipDic.TryGetValue(ac.name, out audioClip) || audioClip != ac)
         {
             audioClip = ac;
-            mAudioClipDic.Add(ac.name, audioClip);
+            mAudioClipDic[ac.name] = audioClip;
         }
         
         StartCoroutine(StartPlay(audioClip, callback));
