@@ -107,8 +107,8 @@ public class RoleAbilityItem : MonoBehaviour {
         LogUtils.d(TAG, "OnClickAbilityItem hasItem = " + hasItem);
         if (!hasItem)
         {
-            // The early returns on a null setting or item run only when logging is enabled.
-            if (LogUtils.EnableLog)
+            // The early returns on a null setting or item run whether or not logging is enabled.
+            if (LogUtils.EnableLog || m_abilitySettingInfo == null || m_item == null)
             {
                 if (m_abilitySettingInfo != null)
                 {
