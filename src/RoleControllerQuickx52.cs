@@ -85,6 +85,7 @@ public class RoleControllerQuickx52 : MonoBehaviour
             // until new data arrives.
             ApplyBlendShapeAndHeadRotation(m_totalFrame - 1);
             m_totalFrame = 0;
+            m_ttsAudioMesh.Clear();
             m_startSpeechTime = 0.0f;
         }
     }
