@@ -344,6 +344,13 @@ public class SpeechActionTaskManager
         return null;
     }
 
+    // Types outside 0..99 have priority 1, as in TaskMgrImpl.
+    private int GetPriority(object taskWrapper)
+    {
+        int type = GetTTSSpeechType(taskWrapper);
+        return (type >= 0 && type <= 99) ? priorityMap[type] : 1;
+    }
+
     private int GetTTSSpeechType(object taskWrapper)
     {
         try
@@ -564,9 +571,9 @@ public class SpeechActionTaskManager
                     // the type is LONG_IDLE, which must therefore be in priorityMap, or the whole
                     // call ends in the catch.
                     LogUtils.i(TAG, "TaskMgrImpl newTask type=" + GetTTSSpeechType(taskWrapper) + " prio is " +
-                                    priorityMap[GetTTSSpeechType(taskWrapper)] + " runningTaskWrapper type=" +
+                                    nPrio + " runningTaskWrapper type=" +
                                     GetTTSSpeechType(runningTaskWrapper) + " prio(current task) is " +
-                                    priorityMap[GetTTSSpeechType(runningTaskWrapper)]);
+                                    GetPriority(runningTaskWrapper));
 
                     // Resubmitting the task that is already running only takes it off the paused
                     // list. It is not restarted.
@@ -616,7 +623,7 @@ public class SpeechActionTaskManager
                     }
 
                     // Equal priority also preempts, so the newest of two same-priority tasks wins.
-                    if (isCurrentTaskRunning && nPrio >= priorityMap[GetTTSSpeechType(runningTaskWrapper)] ||
+                    if (isCurrentTaskRunning && nPrio >= GetPriority(runningTaskWrapper) ||
                         !isCurrentTaskRunning)
                     {
                         if (LogUtils.EnableLog) LogUtils.i(TAG, "interrupt current task prio " + nPrio);
@@ -772,7 +779,7 @@ public class SpeechActionTaskManager
             saPausedTaskqueue.Remove(iSATask);
         }
 
-        if (saPausedTaskqueue.Count > 0)
+        if (runningTaskWrapper == null && saPausedTaskqueue.Count > 0)
         {
             if (LogUtils.EnableLog)
                 LogUtils.i(TAG,

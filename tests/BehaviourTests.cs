@@ -69,6 +69,8 @@ namespace Tests
                 + "java TaskMangerUnityInterface submitTask talk1:4:pause\nwait 0.5\n"
                 + "java TaskMangerUnityInterface submitTask call1:3:2=3\nwait 0.5\n"
                 + "java TaskMangerUnityInterface submitTask idle1:6\nwait 0.5\n"
+                // A late stop of the dropped task leaves the paused one waiting for the running one.
+                + "java TaskMangerUnityInterface onTaskStop idle1\nwait 0.5\n"
                 + "java TaskMangerUnityInterface onTaskStop call1\nwait 0.5\n"
                 + "java TaskMangerUnityInterface clearAllTasks\nwait 0.5\n"
                 + "java TaskMangerUnityInterface submitTask idle2:6\nwait 0.5");
