@@ -63,6 +63,7 @@ public class SpineEffectManager : MonoBehaviour
         Camera.main.GetComponent<Skybox>().enabled = false;
         if (m_Dajibg != null)
         {
+            m_Dajibg.SetActive(true);
             m_Dajibg.GetComponent<SpriteRenderer>().enabled = true;
         }
         if (m_BgEffect != null)
@@ -77,7 +78,14 @@ public class SpineEffectManager : MonoBehaviour
     public IEnumerator HideActionEffectCoroutine(int delaySeconds = 0)
     {
         yield return new WaitForSeconds(delaySeconds);
-        Camera.main.GetComponent<Skybox>().enabled = false;
+        if (m_BgEffect == null || !m_BgEffect.activeSelf)
+        {
+            Camera.main.GetComponent<Skybox>().enabled = false;
+            if (m_Dajibg != null)
+            {
+                m_Dajibg.SetActive(true);
+            }
+        }
 
         if (m_ActionEffect != null)
         {
