@@ -443,7 +443,7 @@ public class BagItemPanel : MonoBehaviour, IKeventProcessor{
         {
             ItemInfo itemInfo = ItemInfoCacheUtils.GetInstance().GetItemInfoById(uInfo.GetBotId(), kv.Key);
             // An empty adaptBotId means the item suits every bot.
-            if(itemInfo.adaptBotId.Length>0){
+            if(!string.IsNullOrEmpty(itemInfo.adaptBotId)){
                 if(!itemInfo.adaptBotId.Contains(uInfo.GetBotId().ToString())){
                     continue;
                 }

@@ -245,7 +245,7 @@ public class ItemInfoCacheUtils
         }
         foreach (ItemInfo item in allInfo)
         {
-            if (item.adaptBotId.Length == 0 || item.adaptBotId.IndexOf(botId.ToString(), StringComparison.Ordinal) != -1)
+            if (string.IsNullOrEmpty(item.adaptBotId) || item.adaptBotId.IndexOf(botId.ToString(), StringComparison.Ordinal) != -1)
             {
                 if (item.isVisible)
                 {

@@ -271,7 +271,7 @@ public class StorePanel : MonoBehaviour, IKeventProcessor
             }
             // An empty adaptBotId means the item fits every bot; otherwise the bot id must appear
             // in it as a substring.
-            if (!itemInfo.adaptBotId.Contains(ui.GetBotId().ToString()) && !string.IsNullOrEmpty(itemInfo.adaptBotId))
+            if (!string.IsNullOrEmpty(itemInfo.adaptBotId) && !itemInfo.adaptBotId.Contains(ui.GetBotId().ToString()))
             {
                 continue;
             }
