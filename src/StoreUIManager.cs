@@ -75,6 +75,7 @@ public class StoreUIManager : INetWorkCallback
     public void OnFailed(int seq, int errorCode, JceStruct request, JceStruct response)
     {
         LogUtils.d(TAG, "错误！OnFailed--errorCode = " + errorCode);
+        EventDispatcher.Instance.Dispatch<bool>("on_show_loading", false);
     }
 
     public void OnSucceed(int seq, List<KeyValuePair<JceStruct, JceStruct>> response)
@@ -84,6 +85,7 @@ public class StoreUIManager : INetWorkCallback
     public void OnFailed(int seq, int errorCode, List<KeyValuePair<JceStruct, JceStruct>> response)
     {
         LogUtils.d(TAG, "错误！OnFailed--errorCode = " + errorCode);
+        EventDispatcher.Instance.Dispatch<bool>("on_show_loading", false);
     }
 
     /// <summary>

@@ -56,10 +56,12 @@ namespace Tests
                 + "tap " + items + "30103\nwait 0.4\nscreen\ntap UICanvas/ItemPreviewPanel(Clone)/CloseBtn\n"
                 + "tap " + items + "30107\nwait 0.4\nscreen\nkey back\nwait 0.3\n"
                 + "tap UICanvas/StorePanel/TabLayout/danceToggle\nwait 0.4\ntap UICanvas/StorePanel/DancePage/Scroll View/Content/20103\n" + Buy
-                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen\nkey back\nwait 0.3\nscreen");
+                + "tap UICanvas/StorePanel/TabLayout/functionToggle\nwait 0.4\nscreen\nkey back\nwait 0.3\nscreen\n"
+                + "tap UICanvas/ShopBtn\nwait 0.8\ntap UICanvas/StorePanel/TabLayout/danceToggle\nwait 0.4\n"
+                + "tap UICanvas/StorePanel/DancePage/Scroll View/Content/20103\nwait 0.6\ntap UICanvas/BuyPanel(Clone)/OkBtn\nnet off\nwait 1.2\nscreen");
 
             string[] s = Screens(log);
-            Assert.True(s.Length == 5, log);
+            Assert.True(s.Length == 6, log);
             Assert.Equal("toggle=on", Shown(s[0], "UICanvas/StorePanel/TabLayout/giftToggle"));
             Assert.NotNull(Shown(s[0], Gift + "40102/Name"));
             // Each item's art comes from its bundle in the bot's package: the cell's icon, the preview's detail.
@@ -85,6 +87,9 @@ namespace Tests
             Assert.Single(Regex.Matches(s[3], "(?m)^UICanvas/StorePanel/TabLayout/\\w+/On "));
             // The first back after the purchases closes the shop (the destroyed buy popups are passed over).
             Assert.Null(Shown(s[4], "UICanvas/StorePanel"));
+            // A purchase the network loses takes the loading effect away again.
+            Assert.Contains("StoreUIManager ] 错误！OnFailed", log);
+            Assert.Null(Shown(s[5], "UICanvas/LoadingEffect(Clone)"));
         }
 
         [Fact]
