@@ -160,11 +160,14 @@ public class TTSSpeechCacheManager
 		speechActionDataList.botId = botId;
 		speechActionDataList.PaseData(jsonDataList);
 		LogUtils.d(TAG, "-speechActionDataList.speechActionDatas.Count-->" + speechActionDataList.speechActionDatas.Count);
-		// The map is rebuilt on a thread pool, so GetSAMsg2 may still see old or partial contents
+		// The map is rebuilt on a thread pool, so GetSAMsg2 may still see the old contents
 		// until this finishes.
 		Loom.QueueOnThreadPool(o =>
 		{
-			CreateSpeechMap2(speechActionDataList.speechActionDatas, mSpeechsMap2);
+			lock (mSpeechsMap2.SyncRoot)
+			{
+				CreateSpeechMap2(speechActionDataList.speechActionDatas, mSpeechsMap2);
+			}
 			LogUtils.d(TAG, "mSpeechsMap2.Count---->" + mSpeechsMap2.Count);
 		});
 	}
@@ -225,7 +228,7 @@ public class TTSSpeechCacheManager
 
 		List<BaseSAModel2> modelList = new List<BaseSAModel2>();
 		LogUtils.d(TAG, "dev2 debug unity GetSAMsg2 mSpeechsMap.Count = " + mSpeechsMap2.Count);
-		foreach (BaseSAModel2 model in mSpeechsMap2)
+		foreach (BaseSAModel2 model in mSpeechsMap2.ToArray())
 		{
 			// Reads condMap[1] directly, so a condition without key 1 throws here. This read is
 			// outside the try blocks.
@@ -470,7 +473,7 @@ public class TTSSpeechCacheManager
 						}
 						if (wordIndex > 0)
 						{
-							if (matchedSAModel.speechList != null && matchedSAModel.speechList.Count > 0)
+							if (matchedSAModel.speechList != null && matchedSAModel.speechList.Count > 0 && wordIndex < matchedSAModel.speechList.Count)
 							{
 								saMsg.speechText = matchedSAModel.speechList[wordIndex];
 								LogUtils.d(TAG, "000speechText==>" + saMsg.speechText);
