@@ -96,12 +96,17 @@ public class TestBlendshape : MonoBehaviour
         }
     }
     bool mflag = false;
+    Coroutine m_readCoroutine;
     private void Update()
     {
         if (mflag)
         {
-            // Each click starts another coroutine alongside any that is already running.
-            StartCoroutine(ReadBlendShpae());
+            // Each click restarts the coroutine, stopping any that is already running.
+            if (m_readCoroutine != null)
+            {
+                StopCoroutine(m_readCoroutine);
+            }
+            m_readCoroutine = StartCoroutine(ReadBlendShpae());
             mflag = false;
         }
     }

@@ -357,6 +357,7 @@ namespace UnityEngine
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
+        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutine(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutine(this, c => c.Root == routine);
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutine(this, c => c.MethodName == methodName);
         public void StopAllCoroutines() => EngineLoop.StopCoroutinesOf(this, null);
