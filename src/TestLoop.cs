@@ -65,6 +65,7 @@ public class TestLoop : MonoBehaviour
                     UnityEngine.Debug.Log("after remove, count -->" +mDic.Count);
                 }
             }
+            mNeedToRemoveKey.Clear();
             foreach (KeyValuePair<int, List<string>> kv in mDic)
             {
                 // Takes only the first string of the first entry, stores it in mStr and pauses.
