@@ -22,7 +22,8 @@ public class TestScreenToWorld : MonoBehaviour
             ray2 = _currentCamera.ScreenPointToRay(Input.mousePosition);
             // DrawLine lasts one frame and shows in the Scene view, so it is redrawn each frame
             // while the button is held.
-            Debug.DrawLine(ray2.origin, hit2.point);
+            if (Physics.Raycast(ray2, out hit2))
+                Debug.DrawLine(ray2.origin, hit2.point);
         }
     }
 
