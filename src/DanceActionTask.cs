@@ -136,9 +136,8 @@ public class DanceActionTask : SpeechActionTask
 
     public override void Abandon(string res)
     {
-        // Only the animation-end listener is removed here; the pause listener stays until a pause
-        // or Stop.
         base.Abandon(res);
         EventDispatcher.Instance.RemoveListener<string>("on_animation_end", OnAnimEnd);
+        EventDispatcher.Instance.RemoveListener<bool>("On_app_pause", OnAppPause);
     }
 } 

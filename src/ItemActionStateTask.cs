@@ -85,6 +85,7 @@ public class ItemActionStateTask : SpeechActionTaskEx
     public override void Abandon(string res)
     {
         base.Abandon(res);
+        EventDispatcher.Instance.RemoveListener<bool>("On_app_pause", OnAppPause);
         if (m_model != null)
         {
             m_model.ResetItemMeshScale();

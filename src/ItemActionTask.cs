@@ -58,6 +58,7 @@ public class ItemActionTask : SpeechActionTaskEx
     public override void Abandon(string res)
     {
         base.Abandon(res);
+        EventDispatcher.Instance.RemoveListener<bool>("On_app_pause", OnAppPause);
     }
 
     public override void Pause(string res)

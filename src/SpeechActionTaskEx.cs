@@ -37,8 +37,8 @@ public class SpeechActionTaskEx : SpeechActionTask
 			LogUtils.e(TAG+m_taskName, "ModelInstance gameobject is null, please check!!!");
 		}
 			
-		// The listener is added per instance and only removed in Stop; a task that is constructed
-		// but never stopped stays subscribed.
+		// The listener is added per instance and removed in Stop or Abandon; a task that is
+		// constructed but never ended stays subscribed.
 		EventDispatcher.Instance.AddListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 	}
 
@@ -99,6 +99,12 @@ public class SpeechActionTaskEx : SpeechActionTask
 			m_player.Stop();
 		}
 
+		EventDispatcher.Instance.RemoveListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
+	}
+
+	public override void Abandon(string res)
+	{
+		base.Abandon(res);
 		EventDispatcher.Instance.RemoveListener<string>(CustomEvent.ON_ANIMATION_END, OnAnimEnd);
 	}
 

@@ -125,6 +125,8 @@ public class TalkActionTask : SpeechActionTask
 	public override void Abandon(String res)
 	{
 		base.Abandon(res);
+		EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_MP3_COMPLETE, OnFinishTTSMp3);
+		EventDispatcher.Instance.RemoveListener(CustomEvent.ON_TTS_COMPLETE, OnFinishTTSMp3);
 	}
 
 	public override void Pause(String res)

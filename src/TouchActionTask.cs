@@ -190,9 +190,11 @@ public class TouchActionTask : SpeechActionTask
 	}
 	
 	/// <summary>
-	/// Abandon does not call base and leaves both listeners registered.
+	/// Abandon does not call base; it removes both listeners.
 	/// </summary>
 	public override void Abandon(String res)
 	{
+		UniEventManager.Instance.RemoveListener<AnimationUniEvent>(OnAnimationUniEvent);
+		EventDispatcher.Instance.RemoveListener<bool>(UniEvent.On_APP_PAUSE, OnAppPause);
 	}
 }
