@@ -6,10 +6,10 @@ namespace Tts
     {
         private static readonly string TAG = "unity AudioTrack ";
         /// <summary>
-        /// Static, so each new AudioTrack replaces the wrapper that every instance uses, and the
-        /// last sample rate and channel apply to all.
+        /// Owned by this instance, so each AudioTrack keeps its own wrapper, sample rate and
+        /// channel.
         /// </summary>
-        private static AudioTrackWrapper mAudioTrack;
+        private AudioTrackWrapper mAudioTrack;
 
         public AudioTrack(int sampleFreq, int channel)
         {
