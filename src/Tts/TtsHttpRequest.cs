@@ -109,12 +109,12 @@ namespace Tts {
                 request.AddRange(range);
             }
 
-            // The body is written synchronously, before the response is requested.
-            if (method.Equals("POST")) {
-                WritePostData();
-            }
-
             try {
+                // The body is written synchronously, before the response is requested.
+                if (method.Equals("POST")) {
+                    WritePostData();
+                }
+
                 AsyncCallback callback = new AsyncCallback(OnResponse);
                 request.BeginGetResponse(callback, null);
             } catch (System.Exception exception) {
@@ -141,6 +141,7 @@ namespace Tts {
                     // HEAD reports the status code (200) as errCode instead of ERR_SUCCESS.
                     if ("HEAD".Equals(method)) {
                         CallBack((int)response.StatusCode, null);
+                        response.Close();
                         return ;
                     }
                     Stream st = response.GetResponseStream();
