@@ -53,7 +53,7 @@ namespace Tests
             string data = HostRun.NewDataFolder();
             string wav = Wav(data, "three.wav", Words(3));
 
-            string log = HostRun.Run(data, $"wait 6\nmic {wav}\ntap Canvas/VoiceBtn\nwait 9\nscreen");
+            string log = HostRun.Run(data, $"wait 6\nmic {wav}\ntap Canvas/VoiceBtn\nwait 9\nscreen\njava TtsPlayer play C#\nwait 3");
 
             int press = At(log, "=====OnClickRecordBtn====");
             // Partial text from the server while the words come in, before the final answer.
@@ -78,6 +78,8 @@ namespace Tests
             string screen = log.Substring(At(log, "\nCanvas", hidden));
             Assert.DoesNotContain("Canvas/VoiceEffect(Clone)/Effect", screen);
             Assert.Contains("UICanvas/ShopBtn", screen);
+            // Text the host speaks is escaped into the signed address, so a "#" does not cut it short.
+            At(log, "[host] TtsStateListener.onTtsStateChange(2, 3)", At(log, "&text=C%23&", hidden));
         }
 
         [Fact]

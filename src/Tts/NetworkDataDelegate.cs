@@ -92,7 +92,7 @@ namespace Tts
         private string GenGetUrl(string url, string ttsText, string networkType, int botId, string uid)
         {
             // Escaped before signing, so the signature covers the escaped text.
-            string encodedText = Uri.EscapeUriString(ttsText);
+            string encodedText = Uri.EscapeUriString(ttsText).Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B").Replace("=", "%3D");
 
             // The signature is taken over this exact string. Changing the parameter order, the
             // escaping or the timestamp changes the sign value.

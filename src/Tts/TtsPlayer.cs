@@ -150,7 +150,7 @@ namespace Tts
 
         private static string BuildUrl(string url, string ttsText, string networkType, int botId, string uid)
         {
-            string encodedText = Uri.EscapeUriString(ttsText ?? string.Empty);
+            string encodedText = Uri.EscapeUriString(ttsText ?? string.Empty).Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B").Replace("=", "%3D");
             string reqParams = string.Format("botId={0}&fmt=0&netType={1}&text={2}&timestamp={3}&uid={4}", botId, networkType, encodedText, HttpUtils.GetTimeStamp(true), uid);
             return string.Format("{0}?{1}&sign={2}", url, reqParams, Md5Utils.GetMd5(reqParams).ToLower());
         }
