@@ -724,10 +724,10 @@ public class ModelController : MonoBehaviour
     }
 
     public long getCurrentTimeInMills() {
-        long currentTicks = DateTime.Now.Ticks;
+        long currentTicks = DateTime.UtcNow.Ticks;
         DateTime dtFrom = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        // Ticks are 100 ns, so dividing by 10000 gives milliseconds; DateTime.Now is local time,
-        // so the result is offset from UTC by the local zone.
+        // Ticks are 100 ns, so dividing by 10000 gives milliseconds; DateTime.UtcNow is UTC, so
+        // the result does not depend on the local zone.
         long currentMillis = (currentTicks - dtFrom.Ticks) / 10000;
         return currentMillis;
     }

@@ -890,9 +890,9 @@ public class UniConfig
 
     public static long CurrMillis()
     {
-        // DateTime.Now is local time, so the result is offset from Unix epoch milliseconds by the
-        // local UTC offset. Ticks are 100 ns units, so dividing by 10000 gives milliseconds.
-        long ticks = System.DateTime.Now.Ticks;
+        // DateTime.UtcNow is UTC, so the result is Unix epoch milliseconds regardless of the
+        // local time zone. Ticks are 100 ns units, so dividing by 10000 gives milliseconds.
+        long ticks = System.DateTime.UtcNow.Ticks;
         System.DateTime dtFrom = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
         long currentMillis = (ticks - dtFrom.Ticks) / 10000;
         return currentMillis;
