@@ -143,7 +143,7 @@ public class UniLipSync : MonoBehaviour
                 }
 
                 int index = skinnedMeshRenderer.sharedMesh.GetBlendShapeIndex(m_blendShapeList[i]);
-                if ( i == jawOpenIndex ||  i== mouthFunnelIndex || i == mouthPuckerIndex || i == mouthShrugLowerIndex)
+                if ( index == jawOpenIndex ||  index == mouthFunnelIndex || index == mouthPuckerIndex || index == mouthShrugLowerIndex)
                 {
                     // Value times 80 gives the weight, e.g. 0.5 gives 40 and 1.0 gives 80.
                     skinnedMeshRenderer.SetBlendShapeWeight(index, ipxList[allCount]*100*0.8f);
