@@ -68,7 +68,7 @@ namespace UniNetWork
 
         /// <summary>
         /// Returns the new request id, which is positive, or CODE_ERROR_REQUEST_EMPTY for a null or
-        /// empty list or a null callback.
+        /// empty list, a null callback or a request list that cannot be packaged.
         /// </summary>
         public int sendRequests(List<JceStruct> requests, INetWorkCallback callback)
         {
@@ -84,6 +84,10 @@ namespace UniNetWork
             {
                 requestId = NetworkUtils.getUniqueId();
                 packageData = ProtocolPackage.packageRequestData(requestId, requests);
+                if (packageData == null)
+                {
+                    return NetworkResultCode.CODE_ERROR_REQUEST_EMPTY;
+                }
                 RequestContext reqContext = new RequestContext();
                 reqContext.callback = callback;
                 reqContext.requests = requests;
@@ -93,8 +97,8 @@ namespace UniNetWork
                 mContextMap.Add(requestId, reqContext);
             }
             LogUtils.i(TAG, "sendRequests requestId " + requestId + " requests " + requests.Count + " callback is " + (callback != null ? " not null" : "null"));
-            // When packaging returns null, nothing is sent, yet the context stays registered and
-            // the id is still returned.
+            // When packaging returns null, no context is registered and CODE_ERROR_REQUEST_EMPTY
+            // is returned instead of an id.
             if (packageData != null)
             {
                 //送出socket
