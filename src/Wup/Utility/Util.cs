@@ -32,10 +32,10 @@ namespace Wup.Utility
             {
                 char c = chars[i];                
                 bytes[i] = (byte)c;                
-                // A char above 0xFF writes its high byte into the next slot, and the next char is
-                // skipped. For example, 0x4E2D gives 0x2D, 0x4E.
+                // A char above 0xFF writes its high byte into the next slot, if there is one, and the
+                // next char is skipped. For example, 0x4E2D gives 0x2D, 0x4E.
                 c >>= 8;
-                if (c > '\0')
+                if (c > '\0' && i + 1 < chars.Length)
                 {
                     ++i;
                     bytes[i] = (byte)c;
