@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The effects of issue 10 that the program reaches from its start. The older director bridge
+    /// <summary>The screen effects of the older code that the program reaches from its start. The older director bridge
     /// (UnityDirector, C2JavaBridge, ...), ResLoading / ResLoadingUI and the developer test scripts are
     /// only compiled: no scene, prefab or call of this program reaches them (README, "Files of src/ left out
     /// of the build").</summary>
