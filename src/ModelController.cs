@@ -351,9 +351,9 @@ public class ModelController : MonoBehaviour
         // which is what the caller gets back.
         int count = Math.Min(animationList.Length, listClipName.Length);
         for (int i = 0; i < count; i ++) {
-            var aacc = GetAnimationClip(animationList[i]);
-            if (aacc != null) {
-                ac = aacc;
+            var nextAc = GetAnimationClip(animationList[i]);
+            if (nextAc != null) {
+                ac = nextAc;
             }
         }
 
@@ -397,9 +397,9 @@ public class ModelController : MonoBehaviour
         AnimationClip ac = null;
         int count = Math.Min(animationList.Length, listClipName.Length);
         for (int i = 0; i < count; i ++) {
-            var aacc = GetAnimationClip(animationList[i]);
-            if (aacc != null) {
-                ac = aacc;
+            var nextAc = GetAnimationClip(animationList[i]);
+            if (nextAc != null) {
+                ac = nextAc;
             }
         }
 
@@ -411,15 +411,15 @@ public class ModelController : MonoBehaviour
         int animNumber = 0;
         int itemCount = Math.Min(animationList.Length, listClipName.Length);
         for (int i = 0; i < itemCount; i ++) {
-            var ac_cc = GetAnimationClip(animationList[i]);
-            if (ac_cc != null) {
+            var nextAc = GetAnimationClip(animationList[i]);
+            if (nextAc != null) {
                 animNumber++;
                 if (LogUtils.EnableLog) {
-                LogUtils.d(ModelId + " change From " + listClipName[i] + " to " + ac_cc.name);
+                LogUtils.d(ModelId + " change From " + listClipName[i] + " to " + nextAc.name);
                 }
                 // Slot i keeps its position in the input, so an unknown name leaves that slot
                 // holding its previous clip.
-                animatorOverrideController[listClipName[i]] = ac_cc;
+                animatorOverrideController[listClipName[i]] = nextAc;
             }
         }
 
@@ -454,9 +454,9 @@ public class ModelController : MonoBehaviour
         AnimationClip ac = null;
         int itemCount = Math.Min(animationList.Length, listClipName.Length);
         for (int i = 0; i < itemCount; i ++) {
-            var aacc = GetAnimationClip(animationList[i]);
-            if (aacc != null) {
-                ac = aacc;
+            var nextAc = GetAnimationClip(animationList[i]);
+            if (nextAc != null) {
+                ac = nextAc;
             }
         }
 
@@ -474,12 +474,12 @@ public class ModelController : MonoBehaviour
 
         int count = 0;
         for (int i = 0; i < itemCount; i ++) {
-            var ac_cc = GetAnimationClip(animationList[i]);
-            if (ac_cc != null) {
+            var nextAc = GetAnimationClip(animationList[i]);
+            if (nextAc != null) {
                 if (LogUtils.EnableLog) {
                 LogUtils.d("change From " + listClipName[count] + " to " + animationList[i]);
                 }
-                animatorOverrideController[listClipName[count]] = ac_cc;
+                animatorOverrideController[listClipName[count]] = nextAc;
                 count ++;
             }
         }
@@ -506,9 +506,9 @@ public class ModelController : MonoBehaviour
         for (int i = continueCount; i < length; i ++) {
             // Input index is offset by continueCount, so the first new name goes into the first
             // free slot.
-            var aacc = GetAnimationClip(animationList[i - continueCount]);
-            if (aacc != null) {
-                ac = aacc;
+            var nextAc = GetAnimationClip(animationList[i - continueCount]);
+            if (nextAc != null) {
+                ac = nextAc;
             }
         }
 
@@ -518,12 +518,12 @@ public class ModelController : MonoBehaviour
 
         int count = continueCount;
         for (int i = continueCount; i < length; i ++) {
-            var ac_cc = GetAnimationClip(animationList[i - continueCount]);
-            if (ac_cc != null) {
+            var nextAc = GetAnimationClip(animationList[i - continueCount]);
+            if (nextAc != null) {
                 if (LogUtils.EnableLog) {
-                LogUtils.d("change From " + listClipName[count] + " to " + ac_cc.name);
+                LogUtils.d("change From " + listClipName[count] + " to " + nextAc.name);
                 }
-                animatorOverrideController[listClipName[count]] = ac_cc;
+                animatorOverrideController[listClipName[count]] = nextAc;
                 count ++;
             }
         }
