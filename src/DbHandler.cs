@@ -2,6 +2,7 @@ using Mono.Data.Sqlite;
 using System;
 using System.Data;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using Object = System.Object;
 using System.Linq;
@@ -93,9 +94,8 @@ public class DbHandler
             foreach (var f in fields)
             {
                 string fName = f.Trim();
-                // Each column definition must contain a space after its name, or IndexOf returns
-                // -1 and Substring throws.
-                hashSet.Add(fName.Substring(0, fName.IndexOf(" ")));
+                // The name ends at the first space; a column created with no type has none.
+                hashSet.Add(fName.Split(' ')[0]);
             }
         }
 
@@ -265,7 +265,7 @@ public class DbHandler
                 // Single quotes are doubled, so "O'Neil" is written as 'O''Neil'.
                 queryValuesBuilder.Append("'").Append(obj.ToString().Replace("'", "''")).Append("',");
             }
-            else if(field.FieldType == typeof(bool))
+            else if(field.FieldType == typeof(bool) || field.FieldType == typeof(DateTime))
             {
                 queryValuesBuilder.Append("'").Append(Convert.ToString(obj)).Append("',");
             }
@@ -277,9 +277,8 @@ public class DbHandler
             }
             else
             {
-                // Other values use ToString with the current culture, so a double could be written
-                // with a comma decimal separator.
-                queryValuesBuilder.Append(obj).Append(",");
+                // Numbers are written with the invariant culture, so a double keeps its '.'.
+                queryValuesBuilder.Append(Convert.ToString(obj, CultureInfo.InvariantCulture)).Append(",");
             }
         }
         queryCondBuilder.Remove(queryCondBuilder.Length - 1, 1).Append(")");
@@ -644,6 +643,10 @@ public class DbHandler
     public SqliteDataReader ExecuteQuery(string queryString)
     {
         LogUtils.i(TAG, "ExecuteQuery >> queryString: " + queryString);
+        // The previous call's reader and command are released here, so their statement does not
+        // stay open and lock its table.
+        m_DataReader?.Dispose();
+        m_DbCommand?.Dispose();
         m_DbCommand = m_DbConnection.CreateCommand();
         m_DbCommand.CommandText = queryString;
         try
@@ -684,7 +687,7 @@ public class DbHandler
 
     /// <summary>
     /// Appends " col=value" pairs joined by seperater and removes the last separator; if no field
-    /// is written, it removes part of the statement text instead.
+    /// is written, the statement is left without a condition and fails.
     /// </summary>
     private StringBuilder GetSubStatement(StringBuilder queryString, Object t, FieldInfo[] fieldInfos, string seperater)
     {        
@@ -716,7 +719,7 @@ public class DbHandler
             {
                 queryString.Append("'").Append(obj.ToString().Replace("'", "''")).Append("'").Append(seperater);
             }
-            else if (field.FieldType == typeof(bool))
+            else if (field.FieldType == typeof(bool) || field.FieldType == typeof(DateTime))
             {
                 queryString.Append("'").Append(System.Convert.ToString(field.GetValue(t))).Append("'").Append(seperater);
             }
@@ -726,10 +729,13 @@ public class DbHandler
             }
             else
             {
-                queryString.Append(field.GetValue(t)).Append(seperater);
+                queryString.Append(Convert.ToString(field.GetValue(t), CultureInfo.InvariantCulture)).Append(seperater);
             }
         }
-        queryString.Remove(queryString.Length - seperater.Length, seperater.Length);
+        if (queryString.ToString().EndsWith(seperater))
+        {
+            queryString.Remove(queryString.Length - seperater.Length, seperater.Length);
+        }
         return queryString;
     }
 #endregion Misc
