@@ -195,9 +195,9 @@ public class AvatarSkinComponentModel : IComponentModel<AvatarSkinComponentModel
         {
             if (oldSwapableJointName2Accessories != null && oldSwapableJointName2Accessories.Count > 0)
             {
-                // Iterates the old accessory joints and looks each one up in the new map by
-                // indexer, so a joint missing from the new map throws KeyNotFoundException.
-                foreach (string jointName in oldSwapableJointName2Accessories.Keys)
+                // Iterates the new accessory joints and looks each one up in the old objects; an
+                // old joint the new set does not list keeps its accessory.
+                foreach (string jointName in newjointName2AccessoriesName.Keys)
                 {
                     GameObject avatarAccessoriesTmp = null;
                     string accessoriesName = newjointName2AccessoriesName[jointName];
