@@ -60,6 +60,7 @@ public class TestForeach : MonoBehaviour
 
     private string m_ReachabilityText;
 
+    [SerializeField]
     Animator m_animator;
     int m_animFade;
     [SerializeField]
@@ -74,6 +75,7 @@ public class TestForeach : MonoBehaviour
     private string mouthShrugLower = "mouthShruglower";
     private void Start()
     {
+        m_animFade = Animator.StringToHash("Fade");
         iter = bitArray.GetEnumerator();
         // Worked numbers for 41.15: Ceil gives 42, Floor gives 41, Round gives 41.
         float ceilNum = 41.15f;
